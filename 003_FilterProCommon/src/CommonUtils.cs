@@ -62,14 +62,14 @@ namespace FilterPro.Common
             Dictionary<FilterResponse, string> _frC = new Dictionary<FilterResponse, string>();
             _frC.Add(FilterResponse.Bessel, "Bessel");
             _frC.Add(FilterResponse.Butterworth, "Butterworth");
-            _frC.Add(FilterResponse.Chebyshev_05dB, "Chebyshev " + (0.5).ToString(CultureInfo.CurrentCulture) + " dB");
-            _frC.Add(FilterResponse.Chebyshev_1dB, "Chebyshev 1 dB");
-            _frC.Add(FilterResponse.Chebyshev_2dB, "Chebyshev 2 dB");
-            _frC.Add(FilterResponse.Chebyshev_3dB, "Chebyshev 3 dB");
-            _frC.Add(FilterResponse.Gaussian_6dB, "Gaussian to 6 dB");
-            _frC.Add(FilterResponse.Gaussian_12dB, "Gaussian to 12 dB");
-            _frC.Add(FilterResponse.LinearPhase_05deg, "Linear Phase " + (0.05).ToString(CultureInfo.CurrentCulture) + "\u00B0");
-            _frC.Add(FilterResponse.LinearPhase_5deg, "Linear Phase " + (0.5).ToString(CultureInfo.CurrentCulture) + "\u00B0");
+            _frC.Add(FilterResponse.Chebyshev05dB, "Chebyshev " + (0.5).ToString(CultureInfo.CurrentCulture) + " dB");
+            _frC.Add(FilterResponse.Chebyshev1dB, "Chebyshev 1 dB");
+            _frC.Add(FilterResponse.Chebyshev2dB, "Chebyshev 2 dB");
+            _frC.Add(FilterResponse.Chebyshev3dB, "Chebyshev 3 dB");
+            _frC.Add(FilterResponse.TransitionalGaussianToBessel, "Gaussian to 6 dB");
+            _frC.Add(FilterResponse.TransitionalGaussianTo12dB, "Gaussian to 12 dB");
+            _frC.Add(FilterResponse.LinearPhase_005, "Linear Phase " + (0.05).ToString(CultureInfo.CurrentCulture) + "\u00B0");
+            _frC.Add(FilterResponse.LinearPhase_05, "Linear Phase " + (0.5).ToString(CultureInfo.CurrentCulture) + "\u00B0");
             // Left as a placeholder; filterName substitutes the spec's ripple at display time.
             _frC.Add(FilterResponse.Chebyshev, "Chebyshev %ripple% dB");
             _filterResponseCol = _frC;
@@ -77,11 +77,11 @@ namespace FilterPro.Common
             _filterTopologyCol = new Dictionary<FilterTopology, string>()
             {
                 {FilterTopology.Real_Pole, "Real Pole"},
-                {FilterTopology.Sallen_Key, "Sallen Key"},
-                {FilterTopology.Multiple_Feedback, "Multiple Feedback"},
-                {FilterTopology.Multiple_Feedback_Fully_Differential, "Multiple Feedback Fully Differential"},
+                {FilterTopology.SallenKey, "Sallen Key"},
+                {FilterTopology.MultipleFeedback, "Multiple Feedback"},
+                {FilterTopology.DifferentialMF, "Multiple Feedback Fully Differential"},
                 {FilterTopology.Low_Sensitivity, "Exemplar Proprietary Low Sensitivity"},
-                {FilterTopology.Real_Pole_Fully_Differential, "Real Pole Fully Differential"}
+                {FilterTopology.DifferentialNegFeedback, "Real Pole Fully Differential"}
             };
 
            
@@ -210,15 +210,15 @@ namespace FilterPro.Common
                         // gain of 10 gives 20 dB, and with a 1 dB ripple the result is 19.
                         _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(_gain.ToString()), 3) - activeFilter.filterSpec.PassbandRipple;
                         break;
-                    case FilterResponse.Chebyshev_05dB:
+                    case FilterResponse.Chebyshev05dB:
                         double _gain05 = activeFilter.filterSpec.Gain;
                         _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(_gain05.ToString()), 3) - 0.5;
                         break;
-                    case FilterResponse.Chebyshev_1dB:
+                    case FilterResponse.Chebyshev1dB:
                         double _gain1 = activeFilter.filterSpec.Gain;
                         _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(_gain1.ToString()), 3) - 1.0;
                         break;
-                    case FilterResponse.Chebyshev_2dB:
+                    case FilterResponse.Chebyshev2dB:
                         double _gain2 = activeFilter.filterSpec.Gain;
                         _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(_gain2.ToString()), 3) - 2.0;
                         break;
@@ -234,10 +234,10 @@ namespace FilterPro.Common
             {
                 switch (activeFilter.filterResponse)
                 {
-                    case FilterResponse.Chebyshev_05dB:
-                    case FilterResponse.Chebyshev_1dB:
-                    case FilterResponse.Chebyshev_2dB:
-                    case FilterResponse.Chebyshev_3dB:
+                    case FilterResponse.Chebyshev05dB:
+                    case FilterResponse.Chebyshev1dB:
+                    case FilterResponse.Chebyshev2dB:
+                    case FilterResponse.Chebyshev3dB:
                     case FilterResponse.Chebyshev:
                         double _gain = activeFilter.filterSpec.Gain;
                         // Even-order Chebyshev responses sit at full gain at the corner, so no

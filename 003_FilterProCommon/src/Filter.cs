@@ -233,7 +233,7 @@ namespace FilterPro.Common
         {
             _filterType = FilterType.Lowpass;
             _filterResponse = FilterResponse.Butterworth;
-            _filterTopology = FilterTopology.Sallen_Key;
+            _filterTopology = FilterTopology.SallenKey;
             _filterSpec = new FilterSpec();
             _filterStageList = new List<FilterStage>();
             _resistorTolerance = StandardValuePrefferedValueSeries.Exact;

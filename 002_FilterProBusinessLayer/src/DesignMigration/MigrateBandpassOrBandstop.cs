@@ -263,8 +263,8 @@ namespace FilterPro.BusinessLayer.DesignMigration
             StandardValuePrefferedValueSeries f, g;
             try
             {
-                f = StandardValuePrefferedValueSeries.E1;
-                g = StandardValuePrefferedValueSeries.E1;
+                f = StandardValuePrefferedValueSeries.Exact;
+                g = StandardValuePrefferedValueSeries.Exact;
                 GetStandardValuePreferredValueSeriesFromBandpassAndBandstopDesignFile(filePath,ref f,ref g);
             }
             catch (DesignMigrationException ex)
@@ -322,9 +322,9 @@ namespace FilterPro.BusinessLayer.DesignMigration
                 {
                     switch (resInt)
                     {
-                        // For resistors, code 0 maps to E1, while for capacitors it maps to E6.
+                        // For resistors, code 0 maps to Exact, while for capacitors it maps to E6.
                         case 0:
-                            resStdVal = StandardValuePrefferedValueSeries.E1;
+                            resStdVal = StandardValuePrefferedValueSeries.Exact;
                             break;
                         case 1:
                             resStdVal = StandardValuePrefferedValueSeries.E12;

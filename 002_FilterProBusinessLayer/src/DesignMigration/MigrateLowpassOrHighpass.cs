@@ -91,9 +91,9 @@ namespace FilterPro.BusinessLayer.DesignMigration
                     {
                         // A digit other than 0, 1 or 2, or a non-digit first character, leaves
                         // fTopology at the value the caller passed in, with no error.
-                        if (topology == 0) fTopology = FilterTopology.MaximumFeedback;
-                        else if (topology == 1) fTopology = FilterTopology.SallenAndKey;
-                        else if (topology == 2) fTopology = FilterTopology.EqualComponent;
+                        if (topology == 0) fTopology = FilterTopology.MultipleFeedback;
+                        else if (topology == 1) fTopology = FilterTopology.SallenKey;
+                        else if (topology == 2) fTopology = FilterTopology.DifferentialMF;
                     }
                 }
                 else
@@ -124,8 +124,8 @@ namespace FilterPro.BusinessLayer.DesignMigration
             // before any of them is used.
             int version = 0, poles = 0;
             double cutOffFreq = 0, r1Seed = 0, cursorFreq = 0;
-            // The topology is left as SallenAndKey whenever the topology digit is not recognised.
-            FilterTopology fTopology = FilterTopology.SallenAndKey;
+            // The topology is left as SallenKey whenever the topology digit is not recognised.
+            FilterTopology fTopology = FilterTopology.SallenKey;
 
             // Check every cell of the header and all filter parameters
             try
@@ -204,9 +204,9 @@ namespace FilterPro.BusinessLayer.DesignMigration
             try
             {
 
-                // E3 is the fallback for both series; an unrecognised code leaves it in place.
-                capStdVal = StandardValuePrefferedValueSeries.E3;
-                resStdVal = StandardValuePrefferedValueSeries.E3;
+                // Exact is the fallback for both series; an unrecognised code leaves it in place.
+                capStdVal = StandardValuePrefferedValueSeries.Exact;
+                resStdVal = StandardValuePrefferedValueSeries.Exact;
                 GetStandardValuePreferredValueSeriesFromLowpassOrHighpassDesignFile(filePath, ref capStdVal, ref resStdVal);
             }
             catch (DesignMigrationException ex)
@@ -289,9 +289,9 @@ namespace FilterPro.BusinessLayer.DesignMigration
 
                 if (int.TryParse(strResStdVal, out intResStdVal))
                 {
-                    // The resistor codes are 0 to 5 and, unlike the capacitor codes, 0 means E3;
+                    // The resistor codes are 0 to 5 and, unlike the capacitor codes, 0 means Exact;
                     // any other integer leaves resStdVal unchanged.
-                    if (intResStdVal == 0) resStdVal = StandardValuePrefferedValueSeries.E3;
+                    if (intResStdVal == 0) resStdVal = StandardValuePrefferedValueSeries.Exact;
                     else if (intResStdVal == 1) resStdVal = StandardValuePrefferedValueSeries.E12;
                     else if (intResStdVal == 2) resStdVal = StandardValuePrefferedValueSeries.E24;
                     else if (intResStdVal == 3) resStdVal = StandardValuePrefferedValueSeries.E48;
@@ -446,7 +446,7 @@ namespace FilterPro.BusinessLayer.DesignMigration
                             else if (dRipTxt == 1.0d) rType = FilterResponse.Chebyshev1dB;
                             else if (dRipTxt == 2.0d) rType = FilterResponse.Chebyshev2dB;
                             else if (dRipTxt == 3.0d) rType = FilterResponse.Chebyshev3dB;
-                            else rType = FilterResponse.ChebyshevCustomRipple;
+                            else rType = FilterResponse.Chebyshev;
 
                             ripple = dRipTxt;
                         }

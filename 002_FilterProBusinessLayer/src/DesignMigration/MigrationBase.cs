@@ -61,7 +61,7 @@ namespace FilterPro.BusinessLayer.DesignMigration
                     }
                     else if (filterVal == 3)
                     {
-                        return FilterType.Bandreject;
+                        return FilterType.Bandstop;
                     }
                     else
                     {

@@ -80,7 +80,7 @@ namespace FilterPro.Presenter.Design
                 ++filterCount;
 
                 // all pass filters use the Bessel response only
-                if (this._view.filterType == FilterType.AllPass && filterResponse.ToString().ToUpperInvariant() != "BESSEL")
+                if (this._view.filterType == FilterType.Allpass && filterResponse.ToString().ToUpperInvariant() != "BESSEL")
                     continue;
 
                 // skip Chebyshev for ripple larger than pass band ripple
@@ -115,7 +115,7 @@ namespace FilterPro.Presenter.Design
                 {
                     if (filterResponse.ToString().ToUpperInvariant().Contains("GAUSSIAN"))
                     {
-                        if (this._view.filterType == FilterType.BandPass || this._view.filterType == FilterType.BandStop)
+                        if (this._view.filterType == FilterType.Bandpass || this._view.filterType == FilterType.Bandstop)
                         {
                             // Band pass and band stop count poles for both halves, so the Gaussian
                             // check uses half; e.g. 6 forced poles gives 3, which is kept.
@@ -149,7 +149,7 @@ namespace FilterPro.Presenter.Design
                 {
                     // Only show the error for all pass filters, or when no filter could be designed
                     // and it was actually the last check (i.e. last iteration)
-                    if (this._view.filterType == FilterType.AllPass || (filterList.Count == 0 && filterCount == FilterPro.Common.CommonUtils.FilterResponseCollection.Count))
+                    if (this._view.filterType == FilterType.Allpass || (filterList.Count == 0 && filterCount == FilterPro.Common.CommonUtils.FilterResponseCollection.Count))
                     {
                         this._view.ShowErrorMessage(ex.Message, Resources.ERROR_OCCURRED);
                     }
@@ -210,7 +210,7 @@ namespace FilterPro.Presenter.Design
             filter.RecalculateTotalGroupDelayFromAllStages();
             filter.RecalculateTotalGainFromAllStages();
 
-            if ((filter.filterType == FilterType.BandStop) && (filter.filterTopology == FilterTopology.MultipleFeedback))
+            if ((filter.filterType == FilterType.Bandstop) && (filter.filterTopology == FilterTopology.MultipleFeedback))
             {
                 // The last stage (poles / 2) also holds the summing op amp and its resistors.
                 // Indexing stageNumber - 1 assumes list position matches stage number, which the
@@ -225,7 +225,7 @@ namespace FilterPro.Presenter.Design
                     Resistor Rdn = new Resistor("R5", Rup.Resistance);
                     // R6 sets the summing gain: stage gain 2 with R4 = 10 kΩ gives 20 kΩ, rounded
                     // to the nearest value of the resistor series.
-                    Resistor Rp = new Resistor("R6", StandardElementValue.FindStandardValueGeneric(stageGain * Rup.Resistance, filter.resistorTolerance, StandardValueOptions.Nearest));
+                    Resistor Rp = new Resistor("R6", StandardElementValue.FindStandardValueGeneric(stageGain * Rup.Resistance, filter.resistorTolerance, StandardValueOptions.Closest));
                     intStage.ElementList.Add(Rup);
                     intStage.ElementList.Add(Rdn);
                     intStage.ElementList.Add(Rp);
@@ -335,7 +335,7 @@ namespace FilterPro.Presenter.Design
             // edit.
             dFilter.RecalculateTotalTransferFunctionFromAllStages();
 
-            if ((dFilter.filterType == FilterType.BandStop) && (dFilter.filterTopology == FilterTopology.MultipleFeedback))
+            if ((dFilter.filterType == FilterType.Bandstop) && (dFilter.filterTopology == FilterTopology.MultipleFeedback))
             {
                 if (dFilter.filterSpec.NumberOfStages % 2 == 0)
                 {
@@ -483,8 +483,8 @@ namespace FilterPro.Presenter.Design
             Filter migratedFilter = null;
 
             // low pass or High pass
-            if (MigrationBase.GetFilterType(filePath) == FilterType.LowPass ||
-                MigrationBase.GetFilterType(filePath) == FilterType.HighPass)
+            if (MigrationBase.GetFilterType(filePath) == FilterType.Lowpass ||
+                MigrationBase.GetFilterType(filePath) == FilterType.Highpass)
             {
                 MigrateLowpassOrHighpass migrateLowpassOrHighpassFile = new MigrateLowpassOrHighpass();
                 if (migrateLowpassOrHighpassFile.Migrate20LowpassOrHighpassDesignFiles(filePath, ref migrationResult, ref migratedFilter) == false)
@@ -495,8 +495,8 @@ namespace FilterPro.Presenter.Design
                 this._mainView.ActiveFilter = migratedFilter;
             }
             //band pass or band stop
-            else if (MigrationBase.GetFilterType(filePath) == FilterType.BandPass ||
-                MigrationBase.GetFilterType(filePath) == FilterType.BandStop)
+            else if (MigrationBase.GetFilterType(filePath) == FilterType.Bandpass ||
+                MigrationBase.GetFilterType(filePath) == FilterType.Bandstop)
             {
                 MigrateBandpassOrBandstop migrateBandpassOrBandstopFile = new MigrateBandpassOrBandstop();
                 if (migrateBandpassOrBandstopFile.Migrate20BandpassOrBandstopDesignFiles(filePath, ref migrationResult, ref migratedFilter) == false)

@@ -24,10 +24,10 @@ namespace FilterPro.BusinessLayer.FilterDesign.Allpass
         private readonly double _DSF;
 
         /// <summary>
-        /// The base class is always built with the Linkwitz response, whatever the caller intends.
+        /// The base class is always built with the Bessel response, whatever the caller intends.
         /// </summary>
         public AllpassOnePoleFilterParameters(FilterSpec fs, int stage, double dsf, StandardValuePrefferedValueSeries resistorTol,
-            StandardValuePrefferedValueSeries capacitorTol) : base(fs, stage, FilterResponse.Linkwitz, resistorTol, capacitorTol)
+            StandardValuePrefferedValueSeries capacitorTol) : base(fs, stage, FilterResponse.Bessel, resistorTol, capacitorTol)
         {
             _DSF = dsf;
             // The pole's real part is scaled by dsf. For example, α 1.0 with dsf 2 gives αo' = 2.
@@ -48,7 +48,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Allpass
             return _r1 = new Resistor("R1",
                     StandardElementValue.
                     FindStandardValueGeneric(1.0/(_αo_prime*_c1.Capacitance),
-                    _resistorTol, StandardValueOptions.InsideBounds));
+                    _resistorTol, StandardValueOptions.Closest));
         }        
         /// <summary>
         /// Calculates Capacitor 1
@@ -60,10 +60,10 @@ namespace FilterPro.BusinessLayer.FilterDesign.Allpass
             if (_r1 != null)
             {
                 return  _c1 = new Capacitor("C1", StandardElementValue.FindStandardValueGeneric(1.0/(_αo_prime*_r1.Resistance),
-                            _capacitorTol, StandardValueOptions.InsideBounds));
+                            _capacitorTol, StandardValueOptions.Closest));
             }
             return _c1 = new Capacitor("C1", StandardElementValue.FindStandardValueGeneric(SeedCapacitance.GetSeedCapacitance(cutoffFrequency),
-                            _capacitorTol, StandardValueOptions.InsideBounds));
+                            _capacitorTol, StandardValueOptions.Closest));
         }
         public override Resistor CalculateResistorR2(double gain, double cutoffFrequency)
         {
@@ -74,7 +74,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Allpass
                 _r3 = CalculateResistorR3(gain);
             }
             return _r2 = new Resistor("R2", StandardElementValue.FindStandardValueGeneric(_r3.Resistance*gain,
-                    _resistorTol, StandardValueOptions.InsideBounds));
+                    _resistorTol, StandardValueOptions.Closest));
         }
         public override Resistor CalculateResistorR3(double gain)
         {
@@ -82,7 +82,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Allpass
             if (_r2 != null)
             {
                 return _r3 = new Resistor("R3", StandardElementValue.
-                    FindStandardValueGeneric(_r2.Resistance / gain, _resistorTol, StandardValueOptions.InsideBounds));
+                    FindStandardValueGeneric(_r2.Resistance / gain, _resistorTol, StandardValueOptions.Closest));
             }
             // The default of 10 kΩ is stored without snapping to the series.
             return _r3 = new Resistor("R3", 10000);

@@ -132,7 +132,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Allpass
             filterStage.FilterStageGain = Math.Round(gain, 3);
             filterStage.FilterStageFrequency = Math.Round(twoPoleFilterParams.k * filterSpec.PassbandFrequency, 3);
             filterStage.FilterStageGBW = filterStage.FilterStageGain * filterStage.FilterStageFrequency * filterStage.FilterStageQ * 100;
-            filterStage.FilterStageTopology = FilterTopology.MFB;
+            filterStage.FilterStageTopology = FilterTopology.MultipleFeedback;
 
             List<Element> listElements = new List<Element>();
 

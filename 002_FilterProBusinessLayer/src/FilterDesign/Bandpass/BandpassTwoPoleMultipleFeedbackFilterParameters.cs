@@ -152,7 +152,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
                 // The setter stores the caller's Capacitor object itself and then snaps its value
                 // to the nearest standard value, so the caller's instance is changed too.
                 _c1bp.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, 
-                                                                                  StandardValueOptions.Clear);
+                                                                                  StandardValueOptions.Closest);
             }
         }
         public Capacitor C2bp
@@ -165,7 +165,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             {
                 _c2bp = value;
                 _c2bp.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol,
-                                                                                  StandardValueOptions.Clear);
+                                                                                  StandardValueOptions.Closest);
             }
         }
 
@@ -179,7 +179,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             {
                 _r1bp = value;
                 _r1bp.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol,
-                                                                                 StandardValueOptions.Clear);
+                                                                                 StandardValueOptions.Closest);
             }
         }
         public Resistor R2bp
@@ -192,7 +192,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             {
                 _r2bp = value;
                 _r2bp.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol,
-                                                                                 StandardValueOptions.Clear); 
+                                                                                 StandardValueOptions.Closest); 
             }
         }
         public Resistor R3bp
@@ -205,7 +205,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             {
                 _r3bp = value;
                 _r3bp.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol,
-                                                                                 StandardValueOptions.Clear);
+                                                                                 StandardValueOptions.Closest);
             }
         }
         public Resistor CalculateResistorR4bp()
@@ -288,10 +288,10 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
                 // From R2 = Qr/(π·fr·C), so C = Qr/(π·fr·R2). Example: Qr 5, fr 1000 Hz, R2 100 kΩ
                 // gives about 15.9 nF before snapping.
                 return _c1bp = new Capacitor("C1", StandardElementValue.FindStandardValueGeneric(_Qr / (Math.PI * _fr * _r2bp.Resistance),
-                                              _capacitorTol, StandardValueOptions.Clear));
+                                              _capacitorTol, StandardValueOptions.Closest));
             }
             return _c1bp = new Capacitor("C1", StandardElementValue.FindStandardValueGeneric(SeedCapacitance.GetSeedCapacitance(centerFrequency),
-                                          _capacitorTol, StandardValueOptions.Clear));
+                                          _capacitorTol, StandardValueOptions.Closest));
         }
 
         public Capacitor CalculateCapacitorC2bp(double centerFrequency)
@@ -303,10 +303,10 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             else if (_r2bp != null)
             {
                 return _c2bp = new Capacitor("C2", StandardElementValue.FindStandardValueGeneric(_Qr / (Math.PI * _fr * _r2bp.Resistance),
-                                              _capacitorTol, StandardValueOptions.Clear));
+                                              _capacitorTol, StandardValueOptions.Closest));
             }
             return _c2bp = new Capacitor("C2", StandardElementValue.FindStandardValueGeneric(SeedCapacitance.GetSeedCapacitance(centerFrequency),
-                                          _capacitorTol, StandardValueOptions.Clear));
+                                          _capacitorTol, StandardValueOptions.Closest));
         }
         
         public Resistor CalculateResistorR1bp()
@@ -316,7 +316,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
                 // From R3 = R2/(2(2Qr² − Ar)) and R1 = R2/(2Ar): R1 = R3(2Qr² − Ar)/Ar. A positive
                 // 2Qr² − Ar is guaranteed by the check in SetCalculationParameters.
                 return _r1bp = new Resistor("R1", StandardElementValue.FindStandardValueGeneric((_r3bp.Resistance * ((2.0D * Math.Pow(_Qr, 2.0D)) - _Ar)) / _Ar,
-                                                _resistorTol, StandardValueOptions.Clear));
+                                                _resistorTol, StandardValueOptions.Closest));
             }
             else if (_r2bp == null)
             {
@@ -325,7 +325,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
                 _r2bp = CalculateResistorR2bp();
             }
             return _r1bp = new Resistor("R1", StandardElementValue.FindStandardValueGeneric(_r2bp.Resistance / (2.0D * _Ar),
-                                            _resistorTol, StandardValueOptions.Clear));
+                                            _resistorTol, StandardValueOptions.Closest));
         }
 
         public Resistor CalculateResistorR2bp()
@@ -333,11 +333,11 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             if (_r1bp != null)
             {
                 return _r2bp = new Resistor("R2", StandardElementValue.FindStandardValueGeneric((2.0D * _Ar) * _r1bp.Resistance,
-                                                 _resistorTol, StandardValueOptions.Clear));
+                                                 _resistorTol, StandardValueOptions.Closest));
             }
             // Without R1, R2 is derived from C1, so C1 must already be set or this throws.
             return _r2bp = new Resistor("R2", StandardElementValue.FindStandardValueGeneric(_Qr / (Math.PI * _fr * _c1bp.Capacitance),
-                                                _resistorTol, StandardValueOptions.Clear));
+                                                _resistorTol, StandardValueOptions.Closest));
         }
 
         public Resistor CalculateResistorR3bp()
@@ -348,7 +348,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             }
             // Example: R2 100 kΩ, Qr 5, Ar 2 gives 100k/2/48, which is about 1.04 kΩ.
             return _r3bp = new Resistor("R3", StandardElementValue.FindStandardValueGeneric(_r2bp.Resistance / 2.0D / ((2.0D * Math.Pow(_Qr, 2.0D)) - _Ar),
-                                           _resistorTol, StandardValueOptions.Clear));
+                                           _resistorTol, StandardValueOptions.Closest));
         }
         #endregion
 

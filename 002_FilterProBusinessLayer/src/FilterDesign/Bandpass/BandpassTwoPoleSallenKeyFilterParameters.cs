@@ -51,16 +51,16 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
 
 			// A zero imaginary part marks a real prototype pole, which transforms into a single
 			// bandpass stage. A complex pole uses the "a" results here; the second stage of its
-			// pair comes from the other constructor with PairPole.
+			// pair comes from the other constructor with ComplexConj.
 			if (_β == 0)
 			{
 				_bandpassTransform.TransformRealPole();
-				_calcType = CalculationType.RealPole;
+				_calcType = CalculationType.Real;
 			}
 			else
 			{
 				_bandpassTransform.TransformComplexPole();
-				_calcType = CalculationType.ComplexPole;
+				_calcType = CalculationType.Complex;
 			}
 
 			SetCalculationParameters();
@@ -85,7 +85,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
 			_bandpassTransform.fo = filterSpec.CenterFrequency;
 			_bandpassTransform.Ao = _Ao;
 
-			if (_calcType == CalculationType.RealPole)
+			if (_calcType == CalculationType.Real)
 				_bandpassTransform.TransformRealPole();
 			else
 				_bandpassTransform.TransformComplexPole();
@@ -385,21 +385,21 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
 			// Now that α and β are known compute remaining filter parameters
 			if (_bandpassTransform != null)
 			{
-				// Real poles take fr, Qr, Ar; complex poles take the "a" set and PairPole the "b"
+				// Real poles take fr, Qr, Ar; complex poles take the "a" set and ComplexConj the "b"
 				// set. Any other type leaves the values unchanged.
-				if (_calcType == CalculationType.RealPole)
+				if (_calcType == CalculationType.Real)
 				{
 					_fr = _bandpassTransform.fr;
 					_Qr = _bandpassTransform.Qr;
 					_Ar = _bandpassTransform.Ar;
 				}
-				else if (_calcType == CalculationType.ComplexPole)
+				else if (_calcType == CalculationType.Complex)
 				{
 					_fr = _bandpassTransform.fra;
 					_Qr = _bandpassTransform.Qra;
 					_Ar = _bandpassTransform.Ara;
 				}
-				else if (_calcType == CalculationType.PairPole)
+				else if (_calcType == CalculationType.ComplexConj)
 				{
 					_fr = _bandpassTransform.frb;
 					_Qr = _bandpassTransform.Qrb;

@@ -51,7 +51,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
  
 
         /// <summary>
-        /// One stage is added, or two when the parameters are not in Analysis mode; bpStageNo
+        /// One stage is added, or two when the parameters are not in Real mode; bpStageNo
         /// numbers them consecutively.
         /// </summary>
         protected override void Get2PoleMFBparameters(Int32 stageNo, Boolean isDifferential)
@@ -135,15 +135,15 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
 
             filterStageList.Add(fsParam);
 
-            // In Analysis mode only one stage is produced. In the other mode a second, mismatched
+            // In Real mode only one stage is produced. In the other mode a second, mismatched
             // stage follows that reuses C1 and C2.
-            if (fp.CalcType == CalculationType.Analysis)
+            if (fp.CalcType == CalculationType.Real)
             {
                 return;
             }
 
             //repeat calculations for other stage in response mismatch is selected.
-            fp.CalcType = CalculationType.AnalysisMismatch;
+            fp.CalcType = CalculationType.ComplexConj;
 
             // The resistors are recomputed after the mode switch so the parameter object yields
             // the second stage's values.
@@ -259,7 +259,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             
             filterStageList.Add(fsParam);
 
-            if (fp.CalcType == CalculationType.Analysis)
+            if (fp.CalcType == CalculationType.Real)
             {
                 return;
             }
@@ -269,7 +269,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             fp.Ao = aoMinusPassbandStage;
 
             //repeat calculations for other stage in response mismatch is selected.
-            fp.CalcType = CalculationType.AnalysisMismatch;
+            fp.CalcType = CalculationType.ComplexConj;
 
             r3 = fp.CalculateResistorR3bp();
             ra = fp.CalculateResistorR1bp();

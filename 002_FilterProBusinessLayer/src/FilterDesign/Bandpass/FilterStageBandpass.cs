@@ -31,14 +31,14 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
                 if (_stageNumber % 2 == 0)
                 {
                     //if even stage number
-                    _cType = CalculationType.SubBandpass;
+                    _cType = CalculationType.ComplexConj;
                     // With even poles, stages 1 and 2 share prototype stage 1, stages 3 and 4
                     // share stage 2; e.g. stage 4 gives 4 / 2 = 2.
                     _stageNoLP = stageNumber / 2;
                 }
                 else
                 {
-                    _cType = CalculationType.AddLowpass;
+                    _cType = CalculationType.Complex;
                     // Integer division keeps odd stages on the same prototype stage as the even
                     // stage after them; e.g. stage 3 gives 3 / 2 + 1 = 2.
                     _stageNoLP = (stageNumber / 2) + 1;
@@ -51,7 +51,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
                 if (_stageNumber == 1)
                 {
                     //1st element which is a first order lowpass
-                    _cType = CalculationType.FirstOrderLowpass;
+                    _cType = CalculationType.Real;
                     // With odd poles, stage 1 alone uses prototype stage 1, so the pairing below
                     // is shifted by one stage.
                     _stageNoLP = _stageNumber;
@@ -59,14 +59,14 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
                 else if (_stageNumber % 2 == 0)
                 {
                     //if even stage number
-                    _cType = CalculationType.AddLowpass;
+                    _cType = CalculationType.Complex;
                     // Stage 2 gives 2 / 2 + 1 = 2 and stage 3 gives 3 / 2 + 1 = 2, so each even
                     // stage pairs with the odd stage after it.
                     _stageNoLP = (stageNumber / 2) + 1;
                 }
                 else
                 {
-                    _cType = CalculationType.SubBandpass;
+                    _cType = CalculationType.ComplexConj;
                     _stageNoLP = (stageNumber / 2) + 1;
                 }
             }
@@ -190,11 +190,11 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
                 // R3, before it is doubled here for display.
                 base.FilterStageTopology = FilterTopology.MFBDifferential;
                 //standardize the value of the resistor
-                R3.Resistance = StandardElementValue.FindStandardValueGeneric((R3.Resistance * 2), _resistorTol, StandardValueOptions.StandardValueSeries);
+                R3.Resistance = StandardElementValue.FindStandardValueGeneric((R3.Resistance * 2), _resistorTol, StandardValueOptions.Closest);
             }
             else
             {
-                base.FilterStageTopology = FilterTopology.MFB;
+                base.FilterStageTopology = FilterTopology.MultipleFeedback;
             }
 
             //element list
@@ -368,7 +368,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             double r3 = bandpass2Pole.R3bp.Resistance;
             if (isDifferential)
             {
-                bandpass2Pole.R3bp.Resistance = StandardElementValue.FindStandardValueGeneric((bandpass2Pole.R3bp.Resistance / 2), _resistorTol, StandardValueOptions.StandardValueSeries);
+                bandpass2Pole.R3bp.Resistance = StandardElementValue.FindStandardValueGeneric((bandpass2Pole.R3bp.Resistance / 2), _resistorTol, StandardValueOptions.Closest);
             }
             //set the transfer function and group delay
             base.TransferFunction = bandpass2Pole.CalculateTransferFunction(_stageGain, _filterSpec.CenterFrequency);

@@ -76,12 +76,12 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       if (_β == 0.0)//this stage is a single pole
       {
         _BandstopTransform.TransformRealPole();
-        _calcType = CalculationType.parameter_a;
+        _calcType = CalculationType.Real;
       }
       else //this stage is a pair of complex conjugate poles
       {
         _BandstopTransform.TransformComplexPole();
-        _calcType = CalculationType.parameter_b;
+        _calcType = CalculationType.Complex;
       }
       // This overwrites _Ao with _Ar, so the gain chosen above does not survive construction.
       SetCalculationParameters();
@@ -109,9 +109,9 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       _BandstopTransform.Qbr = filterSpec.CenterFrequency / filterSpec.PassbandBandwidth;
       _BandstopTransform.fo = filterSpec.CenterFrequency;
 
-      // Here the caller's calcType picks the transform instead of β, so parameter_c also takes the
+      // Here the caller's calcType picks the transform instead of β, so ComplexConj also takes the
       // complex branch.
-      if (_calcType == CalculationType.parameter_a)//this stage is a single pole
+      if (_calcType == CalculationType.Real)//this stage is a single pole
       {
         _BandstopTransform.TransformRealPole();
       }
@@ -131,7 +131,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
         _c1br = value;
         // The passed Capacitor object itself is kept and its capacitance is snapped in place to
         // the closest standard value.
-        _c1br.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, StandardValueOptions.closest);
+        _c1br.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, StandardValueOptions.Closest);
       }
     }
     public Capacitor C2br
@@ -140,7 +140,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       set
       {
         _c2br = value;
-        _c2br.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, StandardValueOptions.closest);
+        _c2br.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, StandardValueOptions.Closest);
       }
     }
     public Capacitor C3br
@@ -149,7 +149,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       set
       {
         _c3br = value;
-        _c3br.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, StandardValueOptions.closest);
+        _c3br.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, StandardValueOptions.Closest);
       }
     }
 
@@ -161,7 +161,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
         _r1br = value;
         // The passed Resistor object is kept and its resistance is snapped in place to the closest
         // standard value.
-        _r1br.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.closest);
+        _r1br.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.Closest);
       }
     }
     public Resistor R2br
@@ -170,7 +170,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       set
       {
         _r2br = value;
-        _r2br.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.closest);
+        _r2br.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.Closest);
       }
     }
     public Resistor R3br
@@ -179,7 +179,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       set
       {
         _r3br = value;
-        _r3br.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.closest);
+        _r3br.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.Closest);
       }
     }
     public Resistor R4br
@@ -188,7 +188,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       set
       {
         _r4br = value;
-        _r4br.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.closest);
+        _r4br.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.Closest);
       }
     }
     public Resistor R5br
@@ -197,7 +197,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       set
       {
         _r5br = value;
-        _r5br.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.closest);
+        _r5br.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.Closest);
       }
     }
 
@@ -255,16 +255,16 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       }
       else if (_r1br != null)
       {
-        return _c1br = new Capacitor("C1", StandardElementValue.FindStandardValueGeneric(1.0 / (2.0 * Math.PI * _fr * _r1br.Resistance), _capacitorTol, StandardValueOptions.closest));
+        return _c1br = new Capacitor("C1", StandardElementValue.FindStandardValueGeneric(1.0 / (2.0 * Math.PI * _fr * _r1br.Resistance), _capacitorTol, StandardValueOptions.Closest));
       }
       else if (_c3br != null)
       {
         // The C3 = 2·C1 relation used in CalculateCapacitorC3br is inverted here.
-        return _c1br = new Capacitor("C1", StandardElementValue.FindStandardValueGeneric(_c3br.Capacitance / 2.0, _capacitorTol, StandardValueOptions.closest));
+        return _c1br = new Capacitor("C1", StandardElementValue.FindStandardValueGeneric(_c3br.Capacitance / 2.0, _capacitorTol, StandardValueOptions.Closest));
       }
       else
       {
-        return _c1br = new Capacitor("C1", StandardElementValue.FindStandardValueGeneric(SeedCapacitance.GetSeedCapacitance(centerFrequency), _capacitorTol, StandardValueOptions.closest));
+        return _c1br = new Capacitor("C1", StandardElementValue.FindStandardValueGeneric(SeedCapacitance.GetSeedCapacitance(centerFrequency), _capacitorTol, StandardValueOptions.Closest));
       }
     }//end function CalculateCapacitorC1br
 
@@ -277,15 +277,15 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       else if (_r2br != null)
       {
         // C2 uses R2 and fr the same way C1 uses R1.
-        return _c2br = new Capacitor("C2", StandardElementValue.FindStandardValueGeneric(1.0 / (2.0 * Math.PI * _fr * _r2br.Resistance), _capacitorTol, StandardValueOptions.closest));
+        return _c2br = new Capacitor("C2", StandardElementValue.FindStandardValueGeneric(1.0 / (2.0 * Math.PI * _fr * _r2br.Resistance), _capacitorTol, StandardValueOptions.Closest));
       }
       else if (_c3br != null)
       {
-        return _c2br = new Capacitor("C2", StandardElementValue.FindStandardValueGeneric(_c3br.Capacitance / 2.0, _capacitorTol, StandardValueOptions.closest));
+        return _c2br = new Capacitor("C2", StandardElementValue.FindStandardValueGeneric(_c3br.Capacitance / 2.0, _capacitorTol, StandardValueOptions.Closest));
       }
       else
       {
-        return _c2br = new Capacitor("C2", StandardElementValue.FindStandardValueGeneric(SeedCapacitance.GetSeedCapacitance(centerFrequency), _capacitorTol, StandardValueOptions.closest));
+        return _c2br = new Capacitor("C2", StandardElementValue.FindStandardValueGeneric(SeedCapacitance.GetSeedCapacitance(centerFrequency), _capacitorTol, StandardValueOptions.Closest));
       }
     }//end function CalculateCapacitorC2br
     public Capacitor CalculateCapacitorC3br(double centerFrequency)
@@ -298,11 +298,11 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       else if (_r1br != null)
       {
         // 1/(π·fr·R1) is twice the C1 value for the same R1.
-        return _c3br = new Capacitor("C3", StandardElementValue.FindStandardValueGeneric(1.0 / (Math.PI * _fr * _r1br.Resistance), _capacitorTol, StandardValueOptions.closest));
+        return _c3br = new Capacitor("C3", StandardElementValue.FindStandardValueGeneric(1.0 / (Math.PI * _fr * _r1br.Resistance), _capacitorTol, StandardValueOptions.Closest));
       }
       else
       {
-        return _c3br = new Capacitor("C3", StandardElementValue.FindStandardValueGeneric(2.0 * SeedCapacitance.GetSeedCapacitance(centerFrequency), _capacitorTol, StandardValueOptions.closest));
+        return _c3br = new Capacitor("C3", StandardElementValue.FindStandardValueGeneric(2.0 * SeedCapacitance.GetSeedCapacitance(centerFrequency), _capacitorTol, StandardValueOptions.Closest));
       }
     }//end function CalculateCapacitorC3br
 
@@ -314,7 +314,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
     {
       if (_r3br != null)
       {
-        return _r1br = new Resistor("R1", StandardElementValue.FindStandardValueGeneric(_r3br.Resistance / 2.0, _resistorTol, StandardValueOptions.closest));
+        return _r1br = new Resistor("R1", StandardElementValue.FindStandardValueGeneric(_r3br.Resistance / 2.0, _resistorTol, StandardValueOptions.Closest));
       }
       else if (_r2br != null)
       {
@@ -323,7 +323,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       else
       {
         // For example, fr = 1 kHz and C1 = 10 nF give about 15.9 kΩ before snapping.
-        return _r1br = new Resistor("R1", StandardElementValue.FindStandardValueGeneric(1.0 / (2.0 * Math.PI * _fr * _c1br.Capacitance), _resistorTol, StandardValueOptions.closest));
+        return _r1br = new Resistor("R1", StandardElementValue.FindStandardValueGeneric(1.0 / (2.0 * Math.PI * _fr * _c1br.Capacitance), _resistorTol, StandardValueOptions.Closest));
       }
     }//end function CalculateResistorR1br
 
@@ -342,7 +342,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
         _r1br = CalculateResistorR1br();
       }
       // R3 is half of R1, snapped to the resistor series.
-      return _r3br = new Resistor("R3", StandardElementValue.FindStandardValueGeneric(_r1br.Resistance / 2.0, _resistorTol, StandardValueOptions.closest));
+      return _r3br = new Resistor("R3", StandardElementValue.FindStandardValueGeneric(_r1br.Resistance / 2.0, _resistorTol, StandardValueOptions.Closest));
     }//end function CalculateResistorR3br
     public Resistor CalculateResistorR4br()
     {
@@ -352,7 +352,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       }
       // Ao - 1 is used as the divisor; Ao at exactly 1 divides by zero. Also, R5 may return null
       // when Ar is 1, which this access does not guard.
-      return _r4br = new Resistor("R4", StandardElementValue.FindStandardValueGeneric(_r5br.Resistance / (_Ao - 1.0), _resistorTol, StandardValueOptions.closest));
+      return _r4br = new Resistor("R4", StandardElementValue.FindStandardValueGeneric(_r5br.Resistance / (_Ao - 1.0), _resistorTol, StandardValueOptions.Closest));
     }//end function CalculateResistorR4br
     public Resistor CalculateResistorR5br()
     {
@@ -364,7 +364,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       else if (_r4br != null)
       {
         // R5 = R4·(Ar - 1); for example, R4 = 1 kΩ and Ar = 1.5 give 500 Ω.
-        return _r5br = new Resistor("R5", StandardElementValue.FindStandardValueGeneric(_r4br.Resistance * (_Ar - 1.0), _resistorTol, StandardValueOptions.closest));
+        return _r5br = new Resistor("R5", StandardElementValue.FindStandardValueGeneric(_r4br.Resistance * (_Ar - 1.0), _resistorTol, StandardValueOptions.Closest));
       }
       else
       {
@@ -437,17 +437,17 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       // harmlessly.
       if (_BandstopTransform != null)
       {
-        if (_calcType == CalculationType.parameter_a)
+        if (_calcType == CalculationType.Real)
         {
           _fr = _BandstopTransform.fr;
           _Qr = _BandstopTransform.Qr;
         }
-        else if (_calcType == CalculationType.parameter_b)
+        else if (_calcType == CalculationType.Complex)
         {
           _fr = _BandstopTransform.fra;
           _Qr = _BandstopTransform.Qr;
         }
-        else if (_calcType == CalculationType.parameter_c)
+        else if (_calcType == CalculationType.ComplexConj)
         {
           _fr = _BandstopTransform.frb;
           _Qr = _BandstopTransform.Qr;

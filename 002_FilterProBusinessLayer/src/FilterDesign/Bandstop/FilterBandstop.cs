@@ -178,12 +178,12 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
             filterStageList.Add(filterStage);
 
             //////TWIN
-            if (twoPoleFilterParams.CalcType == CalculationType.Normal)
+            if (twoPoleFilterParams.CalcType == CalculationType.Real)
                 return;
 
             // The second stage of the pair uses the Single calculation type. Only R1 to R3 are
             // recomputed, and C1 to C3 are reused from the first stage.
-            twoPoleFilterParams.CalcType = CalculationType.Single;
+            twoPoleFilterParams.CalcType = CalculationType.ComplexConj;
 
             r1Std = twoPoleFilterParams.CalculateResistorR1br();
             r2Std = twoPoleFilterParams.CalculateResistorR2br();

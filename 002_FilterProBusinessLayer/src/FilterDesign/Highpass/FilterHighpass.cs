@@ -166,7 +166,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
                 // For a differential stage, R2hp is doubled and snapped to the resistor series,
                 // preferring the value to the right of the midpoint. This changes the element in
                 // place after the response totals are already recorded.
-                R2hp.Resistance = StandardElementValue.FindStandardValueGeneric(R2hp.Resistance * 2, resistorTolerance, StandardValueOptions.MidRight);
+                R2hp.Resistance = StandardElementValue.FindStandardValueGeneric(R2hp.Resistance * 2, resistorTolerance, StandardValueOptions.Closest);
             }
             else
             {

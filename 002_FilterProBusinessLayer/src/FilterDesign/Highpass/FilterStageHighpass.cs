@@ -310,7 +310,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
                 // Recalculate2PoleMFBTransferFunctionAndGroupDelay halves it again before
                 // calculating, so the two places must stay in step. For example, 10 kΩ is stored
                 // as the nearest standard value to 20 kΩ.
-                R2hp.Resistance = StandardElementValue.FindStandardValueGeneric(R2hp.Resistance * _differentialElementMultiplier, _resistorTol, StandardValueOptions.Nearest);
+                R2hp.Resistance = StandardElementValue.FindStandardValueGeneric(R2hp.Resistance * _differentialElementMultiplier, _resistorTol, StandardValueOptions.Closest);
             }
             else { FilterStageTopology = FilterTopology.Multiple_Feedback1; }
 
@@ -511,7 +511,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
                 // Undoes the doubling applied when the differential element list was built, so the
                 // curves are computed from the single-ended equivalent. For example, a listed 20
                 // kΩ is calculated as the standard value nearest 10 kΩ.
-                twoPoleMFBParameters.R2hp.Resistance = StandardElementValue.FindStandardValueGeneric(twoPoleMFBParameters.R2hp.Resistance / 2.0, _resistorTol, StandardValueOptions.Nearest);
+                twoPoleMFBParameters.R2hp.Resistance = StandardElementValue.FindStandardValueGeneric(twoPoleMFBParameters.R2hp.Resistance / 2.0, _resistorTol, StandardValueOptions.Closest);
             }
             TransferFunction = twoPoleMFBParameters.CalculateTransferFunction(_stageGain, _filterSpec.PassbandFrequency);//creates the new transfer function and group delay properties for this stage.
             GroupDelay = twoPoleMFBParameters.CalculateGroupDelay(_stageGain, _filterSpec.PassbandFrequency);

@@ -59,7 +59,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
                 _c1hp = value;
                 // The passed Capacitor object itself is modified: its value is snapped to the
                 // nearest standard value in the chosen series.
-                _c1hp.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, StandardValueOptions.InsideBounds);
+                _c1hp.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, StandardValueOptions.Closest);
             }
         }
         /// <summary>
@@ -72,7 +72,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
             {
                 _c2hp = value;
                 // Mutates the caller's instance to the standard-series value.
-                _c2hp.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, StandardValueOptions.InsideBounds);
+                _c2hp.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, _capacitorTol, StandardValueOptions.Closest);
             }
         }
         /// <summary>
@@ -85,7 +85,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
             {
                 _r1hp = value;
                 // Mutates the caller's instance to the standard-series value.
-                _r1hp.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.InsideBounds);
+                _r1hp.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.Closest);
             }
         }
         /// <summary>
@@ -98,7 +98,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
             {
                 _r2hp = value;
                 // Mutates the caller's instance to the standard-series value.
-                _r2hp.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.InsideBounds);
+                _r2hp.Resistance = StandardElementValue.FindStandardValueGeneric(value.Resistance, _resistorTol, StandardValueOptions.Closest);
             }
         }
       
@@ -112,7 +112,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
             // 1/(2π·fc·R); for example, 1 kHz and 10 kΩ give ≈ 15.9 nF before snapping.
             return _c1hp = new Capacitor("C1", StandardElementValue.
                     FindStandardValueGeneric(1.0 / (2.0 * Math.PI * cutoffFrequency * R1.Resistance),
-                    _capacitorTol, StandardValueOptions.InsideBounds));
+                    _capacitorTol, StandardValueOptions.Closest));
         }
         /// <summary>
         /// Calculate Capacitor 2
@@ -123,7 +123,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
             // Depends on the base R2 being set.
             return _c2hp = new Capacitor("C2", StandardElementValue.
                     FindStandardValueGeneric(1.0 / (2.0 * Math.PI * cutoffFrequency * R2.Resistance),
-                    _capacitorTol, StandardValueOptions.InsideBounds));
+                    _capacitorTol, StandardValueOptions.Closest));
         }
         /// <summary>
         /// Calculate Resistor 1 
@@ -134,7 +134,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
             // Depends on the base C1 being set. R = 1/(2π·fc·C).
             return _r1hp = new Resistor("R1", StandardElementValue.
                     FindStandardValueGeneric(1.0 / (2.0 * Math.PI * cutoffFrequency * C1.Capacitance),
-                    _resistorTol, StandardValueOptions.InsideBounds));
+                    _resistorTol, StandardValueOptions.Closest));
         }
         /// <summary>
         /// Calculate Resistor 2
@@ -145,7 +145,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
             // Depends on the base C2 being set.
             return _r2hp = new Resistor("R2", StandardElementValue.
                     FindStandardValueGeneric(1 / (2.0 * Math.PI * cutoffFrequency * C2.Capacitance),
-                    _resistorTol, StandardValueOptions.InsideBounds));
+                    _resistorTol, StandardValueOptions.Closest));
         }
         /// <summary>
         /// Transfer Function

@@ -51,22 +51,22 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             {
                case FilterResponse.Bessel:
                case FilterResponse.Butterworth:
-               case FilterResponse.Chebyshev_I:
-               case FilterResponse.EqualRipple:
-               case FilterResponse.Gaussian:
-               case FilterResponse.Halpern:
-               case FilterResponse.LeastPthP:
-               case FilterResponse.TransitionalBessel:
-               case FilterResponse.TransitionalButterworth:
-               case FilterResponse.TransitionalGaussian:
-               case FilterResponse.Zolotarev:
+               case FilterResponse.Chebyshev05dB:
+               case FilterResponse.Chebyshev1dB:
+               case FilterResponse.Chebyshev2dB:
+               case FilterResponse.Chebyshev3dB:
+               case FilterResponse.Chebyshev:
+               case FilterResponse.LinearPhase_005:
+               case FilterResponse.LinearPhase_05:
+               case FilterResponse.TransitionalGaussianToBessel:
+               case FilterResponse.TransitionalGaussianTo12dB:
                   // With an odd pole count, stage 1 is the single real pole and every other stage
                   // is two-pole.
                   if (filterSpec.IsOddNumberedPoles && sNum == 1)
                   {
-                     // MFBdifferential counts as differential here, while FDA is handled only for
+                     // DifferentialMF counts as differential here, while DifferentialNegFeedback is handled only for
                      // one-pole stages.
-                     if (filterTopology == FilterTopology.FDA || filterTopology == FilterTopology.MFBdifferential)
+                     if (filterTopology == FilterTopology.DifferentialNegFeedback || filterTopology == FilterTopology.DifferentialMF)
                      {
                         Get1PoleDifferentialParameters(sNum);
                      }
@@ -79,10 +79,10 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                   {
                      // Any other topology adds nothing for a two-pole stage, so fewer stages than
                      // NumberOfStages may appear.
-                     if (filterTopology == FilterTopology.MFB || filterTopology == FilterTopology.MFBdifferential)
+                     if (filterTopology == FilterTopology.MultipleFeedback || filterTopology == FilterTopology.DifferentialMF)
                      {
                         Get2PoleMFBparameters(sNum,
-                            filterTopology == FilterTopology.MFBdifferential);
+                            filterTopology == FilterTopology.DifferentialMF);
                      }
                      else if (filterTopology == FilterTopology.SallenKey)
                      {
@@ -207,7 +207,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
          filterStage.FilterStageGain = Math.Round(-stageGain, 3);
          filterStage.FilterStageFrequency = Math.Round(filterParameters.k * filterSpec.PassbandFrequency, 3);
          filterStage.FilterStageGBW = filterStage.FilterStageGain * filterStage.FilterStageFrequency * filterStage.FilterStageQ * 100;
-         filterStage.FilterStageTopology = FilterTopology.FDA;
+         filterStage.FilterStageTopology = FilterTopology.DifferentialNegFeedback;
 
          // The second half of the differential pair mirrors the first half's values under "diff"
          // names.
@@ -284,18 +284,18 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
 
          if (isDifferential)
          {
-            filterStage.FilterStageTopology = FilterTopology.MFBdifferential;
+            filterStage.FilterStageTopology = FilterTopology.DifferentialMF;
 
             // In the differential form C2 is halved to the next standard value; the reported
             // response is unchanged.
             c2.Capacitance = StandardElementValue.FindStandardValueGeneric(
                   c2.Capacitance / 2
                   , capacitorTolerance
-                  , StandardValueOptions.NextNearest);
+                  , StandardValueOptions.Closest);
          }
          else
          {
-            filterStage.FilterStageTopology = FilterTopology.MFB;
+            filterStage.FilterStageTopology = FilterTopology.MultipleFeedback;
          }
 
          List<Element> elementList = new List<Element>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FilterPro.Common;
+using Enumerations = FilterPro.Common.Enumerations;
 
 namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
 {
@@ -49,14 +50,14 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 case Enumerations.FilterResponse.Bessel:                
                 case Enumerations.FilterResponse.Butterworth:
                 case Enumerations.FilterResponse.Chebyshev:
-                case Enumerations.FilterResponse.Chebyshev2:
-                case Enumerations.FilterResponse.Legendre:
-                case Enumerations.FilterResponse.BlinchmanLoss:
-                case Enumerations.FilterResponse.CubicLoss:
-                case Enumerations.FilterResponse.Gauss:
-                case Enumerations.FilterResponse.Linkwitz: 
-                case Enumerations.FilterResponse.LinearPhase:
-                case Enumerations.FilterResponse.UserDefined:
+                case Enumerations.FilterResponse.Chebyshev05dB:
+                case Enumerations.FilterResponse.Chebyshev1dB:
+                case Enumerations.FilterResponse.Chebyshev2dB:
+                case Enumerations.FilterResponse.Chebyshev3dB:
+                case Enumerations.FilterResponse.LinearPhase_005:
+                case Enumerations.FilterResponse.LinearPhase_05: 
+                case Enumerations.FilterResponse.TransitionalGaussianToBessel:
+                case Enumerations.FilterResponse.TransitionalGaussianTo12dB:
 
                     // With an odd number of poles the first stage is the single real pole; every
                     // other stage is a second-order section.
@@ -389,7 +390,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 // Halves C2 back to its per-side value and snaps it to the nearest standard value
                 // of the capacitor series. This runs after the transfer function and group delay
                 // have been computed from the doubled C2, so they reflect the doubled value.
-                capacitor2.Capacitance = Common.StandardElementValue.FindStandardValueGeneric(capacitor2.Capacitance / gainMultiplicationFactor, _capacitorTol, Enumerations.StandardValueOptions.Nearest);
+                capacitor2.Capacitance = Common.StandardElementValue.FindStandardValueGeneric(capacitor2.Capacitance / gainMultiplicationFactor, _capacitorTol, Enumerations.StandardValueOptions.Closest);
             }
             else
             {
@@ -592,7 +593,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 // In the differential design C2 is entered doubled and then halved to a standard
                 // value for display, so it is doubled again here before evaluating the
                 // single-ended formulas.
-                param.C2.Capacitance = Common.StandardElementValue.FindStandardValueGeneric(param.C2.Capacitance*2, _capacitorTol, Enumerations.StandardValueOptions.Nearest);
+                param.C2.Capacitance = Common.StandardElementValue.FindStandardValueGeneric(param.C2.Capacitance*2, _capacitorTol, Enumerations.StandardValueOptions.Closest);
             }
 
             // This uses the unnegated gain, unlike Get2PoleMFBparameters, which passes the negated

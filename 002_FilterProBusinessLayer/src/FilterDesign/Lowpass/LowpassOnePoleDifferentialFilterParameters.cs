@@ -43,7 +43,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                StandardElementValue.FindStandardValueGeneric(
                   -_r1.Resistance * gain
                   , _resistorTol
-                  , StandardValueOptions.NextNearest));
+                  , StandardValueOptions.Closest));
          }
          else
          {
@@ -57,7 +57,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                StandardElementValue.FindStandardValueGeneric(
                   _a / (2 * Math.PI * cutoffFrequency * _c1.Capacitance)
                   , _resistorTol
-                  , StandardValueOptions.NextNearest));
+                  , StandardValueOptions.Closest));
          }
       }
 
@@ -70,7 +70,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                StandardElementValue.FindStandardValueGeneric(
                   _a / (2 * Math.PI * cutoffFrequency * _r2.Resistance)
                   , _capacitorTol
-                  , StandardValueOptions.NextNearest));
+                  , StandardValueOptions.Closest));
          }
          else
          {
@@ -79,7 +79,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                StandardElementValue.FindStandardValueGeneric(
                   SeedCapacitance.GetSeedCapacitance(cutoffFrequency)
                   , _capacitorTol
-                  , StandardValueOptions.NextNearest));
+                  , StandardValueOptions.Closest));
          }
       }
 
@@ -94,7 +94,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             StandardElementValue.FindStandardValueGeneric(
                -_r2.Resistance / gain
                , _resistorTol
-               , StandardValueOptions.NextNearest));
+               , StandardValueOptions.Closest));
       }
 
       /// <summary>

@@ -127,7 +127,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                _c1.Capacitance = StandardElementValue.FindStandardValueGeneric(
                   value.Capacitance
                   , _capacitorTol
-                  , StandardValueOptions.NextNearest);
+                  , StandardValueOptions.Closest);
             }
          }
       }
@@ -151,7 +151,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                _r1.Resistance = StandardElementValue.FindStandardValueGeneric(
                   value.Resistance
                   , _resistorTol
-                  , StandardValueOptions.NextNearest);
+                  , StandardValueOptions.Closest);
             }
          }
       }
@@ -171,7 +171,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                _r2.Resistance = StandardElementValue.FindStandardValueGeneric(
                   value.Resistance
                   , _resistorTol
-                  , StandardValueOptions.NextNearest);
+                  , StandardValueOptions.Closest);
             }
          }
       }
@@ -191,7 +191,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                _r3.Resistance = StandardElementValue.FindStandardValueGeneric(
                   value.Resistance
                   , _resistorTol
-                  , StandardValueOptions.NextNearest);
+                  , StandardValueOptions.Closest);
             }
          }
       }
@@ -214,7 +214,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             StandardElementValue.FindStandardValueGeneric(
                _a / (2 * Math.PI * cutoffFrequency * _c1.Capacitance)
                , _resistorTol
-               , StandardValueOptions.NextNearest));
+               , StandardValueOptions.Closest));
       }
 
       /// <summary>
@@ -232,7 +232,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                StandardElementValue.FindStandardValueGeneric(
                   _a / (2 * Math.PI * cutoffFrequency * _r1.Resistance)
                   , _capacitorTol
-                  , StandardValueOptions.NextNearest));
+                  , StandardValueOptions.Closest));
          }
          else
          {
@@ -241,7 +241,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                StandardElementValue.FindStandardValueGeneric(
                   SeedCapacitance.GetSeedCapacitance(cutoffFrequency)
                   , _capacitorTol
-                  , StandardValueOptions.NextNearest));
+                  , StandardValueOptions.Closest));
          }
       }
 
@@ -263,7 +263,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             StandardElementValue.FindStandardValueGeneric(
                _r3.Resistance * (gain - 1)
                , _resistorTol
-               , StandardValueOptions.NextNearest));
+               , StandardValueOptions.Closest));
       }
 
       /// <summary>
@@ -283,7 +283,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             StandardElementValue.FindStandardValueGeneric(
                _r2.Resistance / (gain - 1)
                , _resistorTol
-               , StandardValueOptions.NextNearest));
+               , StandardValueOptions.Closest));
       }
 
       /// <summary>

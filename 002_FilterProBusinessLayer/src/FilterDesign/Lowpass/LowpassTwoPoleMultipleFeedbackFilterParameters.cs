@@ -50,7 +50,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 {
                     // The assigned Capacitor object itself is modified: its Capacitance is snapped
                     // to the nearest standard value in the capacitor series.
-                    this._c2.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, this._capacitorTol, StandardValueOptions.ClosestStandardValue);
+                    this._c2.Capacitance = StandardElementValue.FindStandardValueGeneric(value.Capacitance, this._capacitorTol, StandardValueOptions.Closest);
                 }
             }
         }
@@ -60,7 +60,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             this._c2 = new Capacitor("C2");
             // This makes the discriminant in CalculateResistorR2 exactly zero before rounding. For
             // example, with a = 1.4142, b = 1 and Gain = −1, C2 = 4·C1·1·2/2 = 4·C1.
-            this._c2.Capacitance = StandardElementValue.FindStandardValueGeneric(this._c1.Capacitance * 4 * this._b * (1 - Gain) / Math.Pow(this._a, 2), this._capacitorTol, StandardValueOptions.ClosestStandardValue);
+            this._c2.Capacitance = StandardElementValue.FindStandardValueGeneric(this._c1.Capacitance * 4 * this._b * (1 - Gain) / Math.Pow(this._a, 2), this._capacitorTol, StandardValueOptions.Closest);
 
             return this._c2;
         }
@@ -76,7 +76,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 // K)).
                 this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(
                     this._c2.Capacitance*Math.Pow(this._a, 2)/(4*this._b*(1 - Gain)), this._capacitorTol,
-                    StandardValueOptions.ClosestStandardValue);
+                    StandardValueOptions.Closest);
                 return this._c1;
             }
             // If R2 is missing, it is computed first and the method continues on to R1, R3 and C1.
@@ -92,14 +92,14 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 if (this._r3 != null && this._r3.Resistance == this._r2.Resistance)
                 {
                     this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(this._a/((2 - Gain)*2*Math.PI*CutoffFrequency*this._r2.Resistance),
-                        this._capacitorTol, StandardValueOptions.ClosestStandardValue);
+                        this._capacitorTol, StandardValueOptions.Closest);
                         
                 }
                 else
                 {
                     // Here the denominator sum is taken as 2·R2.
                     this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(this._a/(4*Math.PI*CutoffFrequency*this._r2.Resistance), this._capacitorTol,
-                        StandardValueOptions.ClosestStandardValue);
+                        StandardValueOptions.Closest);
                 }
                 return this._c1;
             }
@@ -112,7 +112,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(
                 this._a/
                 (2*Math.PI*CutoffFrequency*(this._r2.Resistance + this._r3.Resistance + this._r2.Resistance*this._r3.Resistance/this._r1.Resistance)),
-                this._capacitorTol, StandardValueOptions.ClosestStandardValue);
+                this._capacitorTol, StandardValueOptions.Closest);
 
                 return this._c1;
         }
@@ -125,7 +125,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 // Gain is negative for this inverting stage, so R2 = −R1·Gain is positive. For
                 // example, R1 = 10 kΩ and Gain = −2 give R2 = 20 kΩ.
                 this._r2.Resistance = StandardElementValue.FindStandardValueGeneric(-this._r1.Resistance*Gain, this._resistorTol,
-                    StandardValueOptions.ClosestStandardValue);
+                    StandardValueOptions.Closest);
                 return this._r2;
             }
 
@@ -138,9 +138,9 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             if (tmp >= 0)
                 
                 this._r2.Resistance = StandardElementValue.FindStandardValueGeneric(
-                    Math.Abs(this._a*this._c2.Capacitance - Math.Sqrt(tmp))/den, this._resistorTol, StandardValueOptions.ClosestStandardValue);
+                    Math.Abs(this._a*this._c2.Capacitance - Math.Sqrt(tmp))/den, this._resistorTol, StandardValueOptions.Closest);
             else
-                this._r2.Resistance = StandardElementValue.FindStandardValueGeneric(Math.Sqrt(Math.Pow(this._a * this._c2.Capacitance, 2) + Math.Abs(tmp)) / den, this._resistorTol, StandardValueOptions.ClosestStandardValue); 
+                this._r2.Resistance = StandardElementValue.FindStandardValueGeneric(Math.Sqrt(Math.Pow(this._a * this._c2.Capacitance, 2) + Math.Abs(tmp)) / den, this._resistorTol, StandardValueOptions.Closest); 
 
             return this._r2;
         }
@@ -150,7 +150,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             this._r1 = new Resistor("R1");
             // R1 = −R2/Gain. Gain must be non-zero.
             this._r1.Resistance = StandardElementValue.FindStandardValueGeneric(-this._r2.Resistance/Gain, this._resistorTol,
-                StandardValueOptions.ClosestStandardValue);
+                StandardValueOptions.Closest);
             return this._r1;
         }
 
@@ -160,7 +160,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             // R3 comes from the s² coefficient: b = ω²·R2·R3·C1·C2.
             this._r3.Resistance = StandardElementValue.FindStandardValueGeneric(this._b/
                 (Math.Pow(2*Math.PI*CutoffFrequency, 2)*this._c1.Capacitance*this._c2.Capacitance*this._r2.Resistance),
-                this._resistorTol, StandardValueOptions.ClosestStandardValue);
+                this._resistorTol, StandardValueOptions.Closest);
 
             return this._r3;
         }
@@ -172,7 +172,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             // The s coefficient is a = ωC1(R2 + R3(1 − Gain)), because R2/R1 = −Gain. This is
             // solved for R3.
             this._r3.Resistance = StandardElementValue.FindStandardValueGeneric(1/(1-Gain) * (this._a/(2 * Math.PI*CutoffFrequency*this._c1.Capacitance) -this._r2.Resistance),
-                this._resistorTol, StandardValueOptions.ClosestStandardValue);
+                this._resistorTol, StandardValueOptions.Closest);
 
             return this._r3;
         }
@@ -189,7 +189,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             this._c2 = new Capacitor("C2");
             // C2 comes from the s² coefficient b, using the C1, R2 and R3 values computed above.
             this._c2.Capacitance = StandardElementValue.FindStandardValueGeneric(this._b/ (Math.Pow(2*Math.PI*CutoffFrequency, 2)*this._c1.Capacitance*this._r2.Resistance*this._r3.Resistance),
-                    this._capacitorTol, StandardValueOptions.ClosestStandardValue);
+                    this._capacitorTol, StandardValueOptions.Closest);
             return this._c2;
         }
 

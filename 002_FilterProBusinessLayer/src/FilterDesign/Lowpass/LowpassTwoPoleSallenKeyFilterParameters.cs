@@ -121,7 +121,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             else if (this._r1 != null)
             {
                 this._c2.Capacitance = StandardElementValue.FindStandardValueGeneric(2.0 * this._b / (2.0 * Math.PI * CutoffFrequency * this._a * this._r1.Resistance),
-                    this._capacitorTol, StandardValueOptions.Nearest);
+                    this._capacitorTol, StandardValueOptions.Closest);
                 return this._c2;
             }
             else if (this._r2 != null)
@@ -162,7 +162,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 // This is the inverse of the C2-from-C1 ratio, rounded to the nearest standard
                 // value.
                 this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(this._c2.Capacitance*(
-                    Math.Pow(this._a, 2.0) - 4.0 * this._b + 4.0*Gain*this._b)/(4.0*this._b), this._capacitorTol, StandardValueOptions.Nearest);
+                    Math.Pow(this._a, 2.0) - 4.0 * this._b + 4.0*Gain*this._b)/(4.0*this._b), this._capacitorTol, StandardValueOptions.Closest);
 
                 return this._c1;
             }
