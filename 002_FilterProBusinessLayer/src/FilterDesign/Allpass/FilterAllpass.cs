@@ -10,7 +10,6 @@ using FilterPro.Common.Enumerations;
 using FilterPro.BusinessLayer.FilterDesign.Lowpass;
 using FilterPro.BusinessLayer.FilterDesign.Bandpass;
 using FilterPro.BusinessLayer.FilterDesign.Highpass;
-using FilterPro.BusinessLayer.FilterResponses.Lowpass;
 using FilterPro.BusinessLayer.FilterResponses.Allpass;
 
 namespace FilterPro.BusinessLayer.FilterDesign.Allpass

@@ -4,7 +4,6 @@ using FilterPro.Common.Enumerations;
 using FilterPro.Common.Mathematics;
 using FilterPro.Common.Properties;
 using FilterPro.BusinessLayer.FilterDesign.Lowpass;
-using FilterPro.Common.Extensions;
 using FilterPro.BusinessLayer.Exceptions;
 using System;
 using FilterPro.BusinessLayer.FilterDesign;

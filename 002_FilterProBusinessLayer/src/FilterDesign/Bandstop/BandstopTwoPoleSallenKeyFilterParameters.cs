@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using FilterPro.BusinessLayer.FilterDesign.Highpass;
 using FilterPro.BusinessLayer.FilterDesign.Lowpass;
 using FilterPro.BusinessLayer.FilterDesign.Bandpass;
-using FilterPro.BusinessLayer.FilterDesign.Shared;
 using FilterPro.BusinessLayer.Exceptions;
 using FilterPro.Common;
 using FilterPro.Common.Properties;

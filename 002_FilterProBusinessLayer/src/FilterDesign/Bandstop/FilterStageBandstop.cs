@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using FilterPro.BusinessLayer.FilterResponses;
-using FilterPro.BusinessLayer.FilterResponses.CriticallyDamped;
 using FilterPro.BusinessLayer.FilterResponses.Butterworth;
 using FilterPro.BusinessLayer.FilterResponses.Chebyshev;
 using FilterPro.BusinessLayer.FilterResponses.Bessel;

@@ -8,14 +8,6 @@ using FilterPro.BusinessLayer.FilterDesign.Lowpass;
 
 namespace FilterPro.BusinessLayer.FilterDesign.Highpass
 {
-    public interface IHighpassOnePole:ILowpassOnePole
-    {
-         Capacitor C1hp { get; set; }
-         Resistor R1hp{ get; set; }
-         Capacitor CalculateCapacitorC1hp(double cutoffFrequency);
-         Resistor CalculateResistorR1hp(double cutoffFrequency);
-    }
-
     internal class HighpassOnePoleFilterParameters : LowpassOnePoleFilterParameters,IHighpassOnePole
     {
         protected Resistor _r1hp;

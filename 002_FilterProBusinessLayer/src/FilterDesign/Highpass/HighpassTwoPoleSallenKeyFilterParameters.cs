@@ -193,9 +193,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
         public override IDictionary<double, double> CalculateGroupDelay(double gain, double frequency)
         {
             var resultDictionary = new Dictionary<double, double>();
-            // This sweep starts at 10 Hz, not at StartFrequency, so its keys can differ from those
-            // of the transfer-function sweep.
-            var step = 10.0;
+            var step = Settings.Default.StartFrequency;
             var insertCounter = 0;
             var numSamples = frequency < Settings.Default.ThresholdFrequency
                                  ? Settings.Default.NumSamplesBelowThresholdFrequency

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FilterPro.BusinessLayer.BaseClasses;
 using FilterPro.Common;
 using FilterPro.Common.Enumerations;
 using FilterPro.Common.Mathematics;

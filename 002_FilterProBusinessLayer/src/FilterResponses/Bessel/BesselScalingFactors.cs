@@ -1,4 +1,3 @@
-using FilterPro.BusinessLayer.BaseClasses;
 using FilterPro.Common.Enumerations;
 
 namespace FilterPro.BusinessLayer.FilterResponses.Bessel

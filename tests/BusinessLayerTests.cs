@@ -1,0 +1,188 @@
+using System.IO;
+using System.Linq;
+using FilterPro.BusinessLayer.DesignMigration;
+using FilterPro.BusinessLayer.Exceptions;
+using FilterPro.BusinessLayer.FilterDesign;
+using FilterPro.Common;
+using FilterPro.Common.Enumerations;
+using Xunit;
+using static FilterPro.Tests.Designs;
+
+namespace FilterPro.Tests
+{
+    public class BusinessLayerTests
+    {
+        [Theory]
+        [InlineData(FilterTopology.SallenKey)]
+        [InlineData(FilterTopology.MultipleFeedback)]
+        [InlineData(FilterTopology.DifferentialMF)]
+        public void LowpassButterworthOfFourPolesHasTheTableStages(FilterTopology topology)
+        {
+            Filter filter = Design(FilterType.Lowpass, FilterResponse.Butterworth, topology, Spec(4));
+
+            Assert.Equal(new[] { 0.54, 1.31 }, filter.filterStageList.Select(s => s.FilterStageQ));
+            Assert.All(filter.filterStageList, s => Assert.Equal(1000, s.FilterStageFrequency));
+            Assert.Equal(1.0, Magnitude(filter, 1), 2);
+            Assert.Equal(0.707, Magnitude(filter, 1000), 2);
+        }
+
+        [Fact]
+        public void AnOddOrderStartsWithARealPoleStage()
+        {
+            Filter filter = Design(FilterType.Lowpass, FilterResponse.Butterworth, FilterTopology.SallenKey, Spec(3));
+
+            Assert.Equal(2, filter.filterStageList.Count);
+            Assert.Equal(0.5, filter.filterStageList[0].FilterStageQ);
+            Assert.Null(filter.filterStageList[0].GetElementByID("C2"));
+            Assert.Equal(1.0, filter.filterStageList[1].FilterStageQ);
+        }
+
+        [Fact]
+        public void EveryResponseTheUserCanPickDesigns()
+        {
+            foreach (FilterResponse response in CommonUtils.FilterResponseCollection.Keys)
+            {
+                Filter filter = Design(FilterType.Lowpass, response, FilterTopology.MultipleFeedback, Spec(4));
+
+                Assert.Equal(2, filter.filterStageList.Count);
+                Assert.NotNull(filter.TransferFunction);
+            }
+        }
+
+        [Theory]
+        [InlineData(FilterTopology.SallenKey)]
+        [InlineData(FilterTopology.MultipleFeedback)]
+        public void HighpassPassesHighAndStopsLowFrequencies(FilterTopology topology)
+        {
+            Filter filter = Design(FilterType.Highpass, FilterResponse.Butterworth, topology, Spec(4), StandardValuePrefferedValueSeries.E96);
+
+            Assert.Equal(new[] { 0.54, 1.31 }, filter.filterStageList.Select(s => s.FilterStageQ));
+            Assert.True(Magnitude(filter, 10) < 0.001);
+            Assert.Equal(1.0, Magnitude(filter, 100000), 2);
+            Assert.Equal(filter.TransferFunction.Keys, filter.GroupDelay.Keys);
+        }
+
+        [Theory]
+        [InlineData(FilterType.Bandpass, FilterTopology.SallenKey)]
+        [InlineData(FilterType.Bandpass, FilterTopology.MultipleFeedback)]
+        [InlineData(FilterType.Bandstop, FilterTopology.SallenKey)]
+        [InlineData(FilterType.Bandstop, FilterTopology.MultipleFeedback)]
+        public void BandFiltersMakeTwoStagesFromEachPrototypePole(FilterType type, FilterTopology topology)
+        {
+            Filter filter = Design(type, FilterResponse.Butterworth, topology, Spec(4));
+
+            Assert.Equal(4, filter.filterSpec.NumberOfPoles);
+            Assert.Equal(2, filter.filterStageList.Count);
+            Assert.Equal(2, filter.filterSpec.NumberOfStages);
+            if (type == FilterType.Bandpass)
+            {
+                Assert.Equal(1.0, Magnitude(filter, 10000), 2);
+                Assert.True(Magnitude(filter, 1000) < 0.01);
+            }
+            else
+            {
+                Assert.True(Magnitude(filter, 10000) < 0.6 * Magnitude(filter, 1));
+                Assert.Equal(Magnitude(filter, 1), Magnitude(filter, 100000), 2);
+            }
+        }
+
+        [Fact]
+        public void AllpassTakesItsOrderFromThePhaseDelay()
+        {
+            FilterSpec spec = Spec(0);
+            spec.ForcePoles = false;
+            spec.PhaseDelay = 0.0005;
+
+            Filter filter = Design(FilterType.Allpass, FilterResponse.Bessel, FilterTopology.MultipleFeedback, spec);
+
+            Assert.Equal(4, filter.filterSpec.NumberOfPoles);
+            Assert.Equal(2, filter.filterStageList.Count);
+            foreach (double f in new[] { 1.0, 1000, 100000 })
+            {
+                Assert.Equal(1.0, Magnitude(filter, f), 6);
+            }
+        }
+
+        [Fact]
+        public void WithoutForcedPolesTheOrderComesFromTheAttenuations()
+        {
+            FilterSpec spec = Spec(0);
+            spec.ForcePoles = false;
+
+            Filter filter = Design(FilterType.Lowpass, FilterResponse.Butterworth, FilterTopology.SallenKey, spec);
+
+            Assert.Equal(3, filter.filterSpec.NumberOfPoles);
+            Assert.True(Magnitude(filter, 10000) <= 0.00317);
+        }
+
+        [Fact]
+        public void MoreThanTenPolesAreRefused()
+        {
+            var error = Assert.Throws<FilterDesignerException>(() =>
+                Design(FilterType.Lowpass, FilterResponse.Butterworth, FilterTopology.SallenKey, Spec(12)));
+
+            Assert.Contains("(12)", error.Message);
+        }
+
+        [Fact]
+        public void FixingOnePartRedesignsTheStageAroundIt()
+        {
+            Filter filter = Design(FilterType.Lowpass, FilterResponse.Butterworth, FilterTopology.SallenKey, Spec(4), StandardValuePrefferedValueSeries.E96);
+            FilterStage designed = filter.GetFilterStageByNumber(1);
+
+            FilterStage stage = new FilterStageDesigner(1, designed.FilterStageGain, filter.filterType, filter.filterResponse, filter.filterTopology,
+                filter.filterSpec, filter.resistorTolerance, filter.capacitorTolerance, "R1", 20000).DesignActiveFilterStage();
+
+            Assert.Equal(20000, Value(stage, "R1"));
+            Assert.NotEqual(Value(designed, "R2"), Value(stage, "R2"));
+            Assert.Equal(designed.FilterStageQ, stage.FilterStageQ);
+            Assert.Equal(designed.FilterStageFrequency, stage.FilterStageFrequency);
+            Assert.Equal(designed.TransferFunction.Keys, stage.TransferFunction.Keys);
+        }
+
+        [Fact]
+        public void A20LowpassFileMigratesToADesign()
+        {
+            string message = string.Empty;
+            Filter filter = null;
+
+            Assert.True(new MigrateLowpassOrHighpass().Migrate20LowpassOrHighpassDesignFiles(DataFile("Lowpass20.csv"), ref message, ref filter));
+
+            Assert.Equal("Lowpass, Sallen Key, Butterworth", filter.filterName);
+            Assert.Equal(4, filter.filterSpec.NumberOfPoles);
+            Assert.Equal(3.0, filter.filterSpec.Gain, 3);
+            Assert.Equal(StandardValuePrefferedValueSeries.E96, filter.resistorTolerance);
+            Assert.Equal(StandardValuePrefferedValueSeries.E12, filter.capacitorTolerance);
+        }
+
+        [Fact]
+        public void A20BandstopFileMigratesToADesign()
+        {
+            string message = string.Empty;
+            Filter filter = null;
+
+            Assert.True(new MigrateBandpassOrBandstop().Migrate20BandpassOrBandstopDesignFiles(DataFile("Bandstop20.csv"), ref message, ref filter));
+
+            Assert.Equal(FilterType.Bandstop, filter.filterType);
+            Assert.Equal(FilterTopology.MultipleFeedback, filter.filterTopology);
+            Assert.Equal(10000, filter.filterSpec.CenterFrequency);
+            Assert.Equal(1000, filter.filterSpec.PassbandBandwidth);
+            Assert.Equal(4, filter.filterSpec.NumberOfPoles);
+            Assert.Equal(2, filter.filterStageList.Count);
+        }
+
+        [Fact]
+        public void A20FileOfAnotherVersionIsRefusedWithItsMessage()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, File.ReadAllText(DataFile("Lowpass20.csv")).Replace("2000017", "2000016"));
+            string message = string.Empty;
+            Filter filter = null;
+
+            Assert.False(new MigrateLowpassOrHighpass().Migrate20LowpassOrHighpassDesignFiles(path, ref message, ref filter));
+
+            Assert.Equal("This software version is not supported by version 2000016.", message);
+            Assert.Null(filter);
+        }
+    }
+}
