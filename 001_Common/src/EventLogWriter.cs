@@ -18,6 +18,7 @@ namespace Common
                 header = header.Remove(160);
             }
             eventLog.Source = AppName;
+            eventLog.WriteEntry(header + System.Environment.NewLine + body);
             eventLog.Close();
         }
 
@@ -33,6 +34,7 @@ namespace Common
             // The source name is the app name plus the header, so each distinct header yields a
             // different source.
             eventLog.Source = AppName + header;
+            eventLog.WriteEntry(header);
             eventLog.Close();
         }
     }

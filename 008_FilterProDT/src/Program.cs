@@ -1,0 +1,181 @@
+using System;
+using System.Globalization;
+using Common;
+using FilterPro.Common;
+using FilterPro.Common.Enumerations;
+using FilterPro.Common.Mathematics;
+using FilterPro.Presenter.Design;
+
+namespace FilterProDT
+{
+    /// <summary>
+    /// The program's start: joins the view to the presenter and runs one command a line from
+    /// standard input until quit or its end.
+    /// </summary>
+    public class Program
+    {
+        private readonly ConsoleView _view = new ConsoleView();
+        private readonly DesignPresenter _presenter;
+
+        public Program()
+        {
+            _presenter = new DesignPresenter((IDesignView)_view);
+            _presenter.MainView = _view;
+        }
+
+        public static void Main(string[] args)
+        {
+            Program program = new Program();
+            string line;
+            while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+            {
+                string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length == 0)
+                {
+                    continue;
+                }
+                try
+                {
+                    program.Run(words);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("Error: " + ex.Message);
+                    EventLogWriter.WriteToELog("Command failed: " + line, ex.ToString());
+                }
+            }
+        }
+
+        private void Run(string[] words)
+        {
+            FilterSpec spec = _view.filterSpec;
+            string value = words.Length > 1 ? words[1] : string.Empty;
+            double number = DeFormatter.ConvertFromUserFriendlyValue(value);
+            switch (words[0])
+            {
+                case "type":
+                    _view.filterType = (FilterType)Enum.Parse(typeof(FilterType), value, true);
+                    break;
+                case "response":
+                    _view.filterResponse = (FilterResponse)Enum.Parse(typeof(FilterResponse), value, true);
+                    break;
+                case "topology":
+                    _view.filterTopology = (FilterTopology)Enum.Parse(typeof(FilterTopology), value, true);
+                    break;
+                case "gain":
+                    double gain;
+                    if (_presenter.IsValidGain(value, out gain))
+                    {
+                        spec.Gain = gain;
+                    }
+                    break;
+                case "frequency":
+                    if (_presenter.IsValidFrequency(value))
+                    {
+                        spec.PassbandFrequency = number;
+                    }
+                    break;
+                case "center":
+                    if (_presenter.IsValidFrequency(value))
+                    {
+                        spec.CenterFrequency = number;
+                    }
+                    break;
+                case "bandwidth":
+                    if (_presenter.IsValidFrequency(value))
+                    {
+                        spec.PassbandBandwidth = number;
+                    }
+                    break;
+                case "stopband":
+                    if (_presenter.IsValidFrequency(value))
+                    {
+                        spec.StopbandFrequency = number;
+                    }
+                    break;
+                case "stopbandwidth":
+                    if (_presenter.IsValidFrequency(value))
+                    {
+                        spec.StopbandBandwidth = number;
+                    }
+                    break;
+                case "attenuation":
+                    spec.CornerFrequencyAttenuation = number;
+                    spec.StopbandAttenuation = DeFormatter.ConvertFromUserFriendlyValue(words[2]);
+                    break;
+                case "ripple":
+                    spec.PassbandRipple = number;
+                    break;
+                case "poles":
+                    spec.ForcePoles = value != "auto";
+                    if (spec.ForcePoles)
+                    {
+                        spec.NumberOfPoles = int.Parse(value, CultureInfo.CurrentCulture);
+                    }
+                    break;
+                case "delay":
+                    double shift;
+                    if (_presenter.IsValidPhaseDelay(value, spec.PassbandFrequency.ToString(CultureInfo.CurrentCulture), out shift))
+                    {
+                        spec.PhaseDelay = number;
+                        spec.PhaseShift = shift;
+                    }
+                    break;
+                case "shift":
+                    double delay;
+                    if (_presenter.IsValidPhaseShift(value, spec.PassbandFrequency.ToString(CultureInfo.CurrentCulture), out delay))
+                    {
+                        spec.PhaseShift = number;
+                        spec.PhaseDelay = delay;
+                    }
+                    break;
+                case "design":
+                    _presenter.BuildFilterParameters();
+                    _view.ActiveFilter = _view.filter;
+                    _view.ShowActiveFilter();
+                    break;
+                case "list":
+                    _presenter.BuildFilterList();
+                    foreach (Filter candidate in _view.filterList)
+                    {
+                        Console.WriteLine(string.Format(CultureInfo.CurrentCulture, "{0}, {1} poles, max Q {2}", candidate.filterName, candidate.filterSpec.NumberOfPoles, candidate.filterMaxQ));
+                    }
+                    break;
+                case "show":
+                    _view.ShowActiveFilter();
+                    break;
+                case "part":
+                    int stageNumber = int.Parse(value, CultureInfo.CurrentCulture);
+                    Filter active = _view.ActiveFilter;
+                    UIFilterDataChanged change = new UIFilterDataChanged(words[2], DeFormatter.ConvertFromUserFriendlyValue(words[3]), stageNumber,
+                        active.GetFilterStageByNumber(stageNumber).FilterStageGain, active.filterResponse, active.filterTopology);
+                    _presenter.RebuildFilterStageParameters(this, new DataEventArgs<UIFilterDataChanged>(change));
+                    _view.ShowActiveFilter();
+                    break;
+                case "rtol":
+                    _presenter.SetResistorTolerance(value);
+                    _view.ShowActiveFilter();
+                    break;
+                case "ctol":
+                    _presenter.SetCapacitorTolerance(value);
+                    _view.ShowActiveFilter();
+                    break;
+                case "save":
+                    _presenter.SerializeDesignToDisk(value);
+                    Console.WriteLine("Saved " + value);
+                    break;
+                case "open":
+                    _presenter.DeserializeDesignFromDisk(value);
+                    _view.ShowActiveFilter();
+                    break;
+                case "migrate":
+                    _presenter.Migrate20DesignFile(value);
+                    _view.ShowActiveFilter();
+                    break;
+                default:
+                    Console.WriteLine("Unknown command: " + words[0]);
+                    break;
+            }
+        }
+    }
+}
