@@ -40,8 +40,31 @@ namespace FilterPro.Tests
 
         public static double Value(FilterStage stage, string id)
         {
-            Element element = stage.GetElementByID(id);
-            return element is Resistor ? ((Resistor)element).Resistance : ((Capacitor)element).Capacitance;
+            return Value(stage.GetElementByID(id));
+        }
+
+        public static double Value(Element element)
+        {
+            return element is Resistor ? ((Resistor)element).Resistance : element is Capacitor ? ((Capacitor)element).Capacitance : 0;
+        }
+
+        /// <summary>
+        /// What the action printed to the console.
+        /// </summary>
+        public static string Printed(Action action)
+        {
+            TextWriter output = Console.Out;
+            var printed = new StringWriter();
+            try
+            {
+                Console.SetOut(printed);
+                action();
+            }
+            finally
+            {
+                Console.SetOut(output);
+            }
+            return printed.ToString();
         }
 
         public static string DataFile(string name)

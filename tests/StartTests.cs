@@ -15,20 +15,15 @@ namespace FilterPro.Tests
         public static string RunStart(params string[] script)
         {
             TextReader input = Console.In;
-            TextWriter output = Console.Out;
-            var printed = new StringWriter();
             try
             {
                 Console.SetIn(new StringReader(string.Join("\n", script)));
-                Console.SetOut(printed);
-                FilterProDT.Program.Main(new string[0]);
+                return Designs.Printed(() => FilterProDT.Program.Main(new string[0]));
             }
             finally
             {
                 Console.SetIn(input);
-                Console.SetOut(output);
             }
-            return printed.ToString();
         }
 
         [Fact]
