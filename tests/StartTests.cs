@@ -70,5 +70,16 @@ namespace FilterPro.Tests
                 Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", null);
             }
         }
+
+        [Fact]
+        public void TheReportNeedsWpfAndTheProgramGoesOnWithoutIt()
+        {
+            string[] printed = RunStart("poles 2", "design", "report parts.xps", "show")
+                .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+
+            Assert.Contains("ReachFramework", printed[2]);
+            Assert.StartsWith("Error: ", printed[2]);
+            Assert.Equal(printed.Take(2), printed.Skip(3).Take(2));
+        }
     }
 }

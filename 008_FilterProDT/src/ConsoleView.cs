@@ -75,7 +75,7 @@ namespace FilterProDT
             }
         }
 
-        private static string DisplayValue(Element element)
+        internal static string DisplayValue(Element element)
         {
             Resistor resistor = element as Resistor;
             if (resistor != null)

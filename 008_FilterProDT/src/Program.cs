@@ -1,9 +1,13 @@
 using System;
+using System.Data;
 using System.Globalization;
+using System.IO;
+using System.Runtime.CompilerServices;
 using Common;
 using FilterPro.Common;
 using FilterPro.Common.Enumerations;
 using FilterPro.Common.Mathematics;
+using FilterPro.DesignReport;
 using FilterPro.Presenter.Design;
 
 namespace FilterProDT
@@ -172,10 +176,50 @@ namespace FilterProDT
                     _presenter.Migrate20DesignFile(value);
                     _view.ShowActiveFilter();
                     break;
+                case "report":
+                    Report(value);
+                    break;
                 default:
                     Console.WriteLine("Unknown command: " + words[0]);
                     break;
             }
+        }
+
+        /// <summary>
+        /// Writes the design report of the active design: a table of its stages' parts, as XPS, or
+        /// as PDF for a .pdf name. It is a method of its own because WPF loads only where it runs.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void Report(string file)
+        {
+            Filter active = _view.ActiveFilter;
+            DataTable parts = new DataTable();
+            parts.Columns.Add("Stage");
+            parts.Columns.Add("Part");
+            parts.Columns.Add("Value");
+            foreach (FilterStage stage in active.filterStageList)
+            {
+                foreach (Element element in stage.ElementList)
+                {
+                    parts.Rows.Add(stage.FilterStageNumber, element.ID, ConsoleView.DisplayValue(element).Trim());
+                }
+            }
+            using (FilterPro.DesignReport.DesignReport report = new FilterPro.DesignReport.DesignReport("FilterPro Design Report", active.filterName, "FilterProDT"))
+            {
+                TabularReportPage page = new TabularReportPage("Parts");
+                page.ContentTable = parts;
+                report.ReportPages.Add(page);
+                report.GenerateReport();
+                if (string.Equals(Path.GetExtension(file), ".pdf", StringComparison.OrdinalIgnoreCase))
+                {
+                    report.SaveDesignReportAsPDF(file);
+                }
+                else
+                {
+                    report.SaveDesignReportAsXPS(file);
+                }
+            }
+            Console.WriteLine("Report written to " + file);
         }
     }
 }
