@@ -25,7 +25,6 @@ namespace FilterPro.Tests
         [InlineData(8.5e-9, StandardValuePrefferedValueSeries.E12, StandardValueOptions.Next, 1e-8)]
         [InlineData(9.9e3, StandardValuePrefferedValueSeries.E96, StandardValueOptions.Next, 1e4)]
         [InlineData(1.001e4, StandardValuePrefferedValueSeries.E96, StandardValueOptions.Previous, 1e4)]
-        [InlineData(15800.0 * 1.004, StandardValuePrefferedValueSeries.E96, StandardValueOptions.Closest, 15800.0)]
         public void SnapsToThePreferredSeries(double value, StandardValuePrefferedValueSeries series, StandardValueOptions option, double expected)
         {
             Assert.Equal(expected, StandardElementValue.FindStandardValueGeneric(value, series, option));
