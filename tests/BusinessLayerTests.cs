@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using FilterPro.BusinessLayer.DesignMigration;
@@ -5,6 +6,7 @@ using FilterPro.BusinessLayer.Exceptions;
 using FilterPro.BusinessLayer.FilterDesign;
 using FilterPro.Common;
 using FilterPro.Common.Enumerations;
+using FilterPro.Common.Mathematics;
 using Xunit;
 using static FilterPro.Tests.Designs;
 
@@ -84,6 +86,48 @@ namespace FilterPro.Tests
                 Assert.True(Magnitude(filter, 10000) < 0.6 * Magnitude(filter, 1));
                 Assert.Equal(Magnitude(filter, 1), Magnitude(filter, 100000), 2);
             }
+        }
+
+        [Theory]
+        [InlineData(FilterType.Highpass, FilterTopology.SallenKey)]
+        [InlineData(FilterType.Highpass, FilterTopology.MultipleFeedback)]
+        [InlineData(FilterType.Highpass, FilterTopology.DifferentialMF)]
+        [InlineData(FilterType.Bandpass, FilterTopology.SallenKey)]
+        [InlineData(FilterType.Bandpass, FilterTopology.MultipleFeedback)]
+        [InlineData(FilterType.Bandpass, FilterTopology.DifferentialMF)]
+        [InlineData(FilterType.Bandstop, FilterTopology.SallenKey)]
+        [InlineData(FilterType.Bandstop, FilterTopology.MultipleFeedback)]
+        [InlineData(FilterType.Bandstop, FilterTopology.DifferentialMF)]
+        public void EachStagesGroupDelayIsTheSlopeOfItsPhase(FilterType type, FilterTopology topology)
+        {
+            FilterSpec spec = Spec(4);
+            spec.CenterFrequency = 1000;
+            spec.PassbandBandwidth = 200;
+            Filter filter = Design(type, FilterResponse.Butterworth, topology, spec);
+
+            foreach (FilterStage stage in filter.filterStageList)
+            {
+                double[] f = stage.TransferFunction.Keys.Where(k => k >= 10).OrderBy(k => k).ToArray();
+                double peak = f.Max(k => stage.GroupDelay[k]);
+                for (int i = 1; i < f.Length - 1; i++)
+                {
+                    // The phase step between the neighbours, less the sign flip of a real zero.
+                    Complex ratio = stage.TransferFunction[f[i + 1]] / stage.TransferFunction[f[i - 1]];
+                    double step = Math.Atan2(Imaginary(ratio), Imaginary(ratio * Complex.I));
+                    step -= Math.PI * Math.Round(step / Math.PI);
+                    double delay = -step / (2 * Math.PI * (f[i + 1] - f[i - 1])) * 1e6;
+                    Assert.True(Math.Abs(delay - stage.GroupDelay[f[i]]) < 0.05 * peak,
+                        string.Format("stage {0} at {1} Hz: {2} µs stored, {3} µs from the phase", stage.FilterStageNumber, f[i], stage.GroupDelay[f[i]], delay));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The imaginary part of z, from |z|² and |z + i|² = |z|² + 2·Im z + 1.
+        /// </summary>
+        private static double Imaginary(Complex z)
+        {
+            return (Math.Pow(Complex.Abs(z + Complex.I), 2) - Math.Pow(Complex.Abs(z), 2) - 1) / 2;
         }
 
         [Fact]

@@ -410,9 +410,9 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
       do
       {
         double w = 2.0 * Math.PI * freq;
-        // The value named fo here is the damping coefficient 2·(2 - Gain)/(R1·C1); it uses the
-        // Gain argument, not _Ao.
-        double fo = 2.0 * (2.0 - Gain) / (R1br.Resistance * C1br.Capacitance);
+        // The value named fo here is the damping coefficient 2·(2 - Ao)/(R1·C1) of the transfer
+        // function.
+        double fo = 2.0 * (2.0 - _Ao) / (R1br.Resistance * C1br.Capacitance);
         double fs = 1.0 / (R1br.Resistance * C1br.Capacitance);
         // This is the derivative of the phase of a second-order section. It divides by fs² - ω²,
         // which is infinite exactly at the notch.

@@ -151,7 +151,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
             {
                 // t = ω².
                 double t = Math.Pow(2 * Math.PI * hz, 2);
-                double g = _r2hp.Resistance * (_c1hp.Capacitance + _c2hp.Capacitance + _c3hp.Capacitance) * (1 + t * _r1hp.Resistance * _r2hp.Resistance * _c1hp.Capacitance * _c2hp.Capacitance) / (Math.Pow(1 - t * _r1hp.Resistance * _r2hp.Resistance * _c1hp.Capacitance * _c2hp.Capacitance, 2) + t * _r2hp.Resistance * _r2hp.Resistance * Math.Pow((_c1hp.Capacitance + _c2hp.Capacitance + _c3hp.Capacitance), 2));
+                double g = _r2hp.Resistance * (_c1hp.Capacitance + _c2hp.Capacitance + _c3hp.Capacitance) * (1 + t * _r1hp.Resistance * _r2hp.Resistance * _c2hp.Capacitance * _c3hp.Capacitance) / (Math.Pow(1 - t * _r1hp.Resistance * _r2hp.Resistance * _c2hp.Capacitance * _c3hp.Capacitance, 2) + t * _r2hp.Resistance * _r2hp.Resistance * Math.Pow((_c1hp.Capacitance + _c2hp.Capacitance + _c3hp.Capacitance), 2));
                 // The group delay in seconds is scaled to microseconds.
                 groupDelay.Add(hz, 1000000 * g);
                 // Follows the same frequency grid as the transfer function, so both dictionaries

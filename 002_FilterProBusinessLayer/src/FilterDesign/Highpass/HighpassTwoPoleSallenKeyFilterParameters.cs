@@ -208,9 +208,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
             {
                 var temp2 = Math.Pow(2.0 * Math.PI * step, 2.0);
                 var temp3 = (decimal)temp2 * temp1;
-                // temp3 is incremented before it is used in the numerator, and that incremented
-                // value is also used in the denominator terms.
-                var gd = (double)Math.Abs(temp * ++temp3 / (decimal)(Math.Pow((1.0 - (double)temp3), 2.0) *
+                var gd = (double)Math.Abs(temp * (1 + temp3) / (decimal)(Math.Pow((1.0 - (double)temp3), 2.0) *
                     (1.0 + temp2 * (Math.Pow((double)temp, 2.0) / Math.Pow((1.0 - (double)temp3), 2.0)))));
                 // The result is scaled by 1e6, so a delay in seconds is stored in microseconds.
                 resultDictionary.Add(step, 1e6 * gd);
