@@ -87,21 +87,28 @@ namespace FilterPro.Tests
             Assert.Equal(Value(filter.GetFilterStageByNumber(1), "R1"), Value(_view.ActiveFilter.GetFilterStageByNumber(1), "R1"));
         }
 
-        [Fact]
-        public void AMultipleFeedbackBandstopsLastStageKeepsTheSummingAmplifier()
+        [Theory]
+        [InlineData(FilterTopology.MultipleFeedback, "OpAmpAdder")]
+        [InlineData(FilterTopology.DifferentialMF, "FDAadder")]
+        public void AMultipleFeedbackBandstopsLastStageKeepsTheSummingAmplifier(FilterTopology topology, string adder)
         {
             _view.filterSpec.Gain = 2;
-            Filter filter = Designed(FilterType.Bandstop, FilterTopology.MultipleFeedback);
+            Filter filter = Designed(FilterType.Bandstop, topology);
             double stageGain = filter.GetFilterStageByNumber(2).FilterStageGain;
 
             _presenter.RebuildFilterStageParameters(this, new DataEventArgs<UIFilterDataChanged>(
-                new UIFilterDataChanged("R1", 150000, 2, stageGain, FilterResponse.Butterworth, FilterTopology.MultipleFeedback)));
+                new UIFilterDataChanged("R1", 150000, 2, stageGain, FilterResponse.Butterworth, topology)));
 
             FilterStage last = _view.ActiveFilter.GetFilterStageByNumber(2);
-            Assert.NotNull(last.GetElementByID("OpAmpAdder"));
+            Assert.NotNull(last.GetElementByID(adder));
             Assert.Equal(10000, Value(last, "R4"));
             Assert.Equal(10000, Value(last, "R5"));
             Assert.Equal(20000, Value(last, "R6"));
+            Assert.Equal(10000, Value(last, "R7"));
+            if (topology == FilterTopology.DifferentialMF)
+            {
+                Assert.All(new[] { "R4", "R5", "R6", "R7" }, id => Assert.Equal(Value(last, id), Value(last, id + "diff")));
+            }
             Assert.Equal(2, last.FilterStageGain);
             Assert.True(Magnitude(_view.ActiveFilter, 10000) < 0.1 * Magnitude(_view.ActiveFilter, 1));
         }
@@ -121,10 +128,12 @@ namespace FilterPro.Tests
             Assert.All(parts.OfType<Capacitor>(), c => Assert.Equal(c.Capacitance, StandardElementValue.FindStandardValueGeneric(c.Capacitance, StandardValuePrefferedValueSeries.E12)));
         }
 
-        [Fact]
-        public void ASavedDesignOpensAgain()
+        [Theory]
+        [InlineData(FilterTopology.MultipleFeedback)]
+        [InlineData(FilterTopology.DifferentialMF)]
+        public void ASavedBandstopOpensAgain(FilterTopology topology)
         {
-            Filter filter = Designed(FilterType.Bandstop, FilterTopology.MultipleFeedback);
+            Filter filter = Designed(FilterType.Bandstop, topology);
             string file = Path.GetTempFileName();
 
             _presenter.SerializeDesignToDisk(file);
@@ -138,6 +147,7 @@ namespace FilterPro.Tests
                 opened.filterStageList.OrderBy(s => s.FilterStageNumber).SelectMany(s => s.ElementList).Select(e => e.ID + Value(e)));
             Assert.Equal(file, opened.DiskLocation);
             Assert.True(opened.IsFilterSaved);
+            Assert.True(Magnitude(opened, 10000) < 0.1 * Magnitude(opened, 1));
             Assert.Equal(Magnitude(filter, 10000), Magnitude(opened, 10000), 6);
             Assert.Equal(Magnitude(filter, 1), Magnitude(opened, 1), 6);
         }

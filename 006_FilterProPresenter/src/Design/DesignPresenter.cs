@@ -210,7 +210,8 @@ namespace FilterPro.Presenter.Design
             filter.RecalculateTotalGroupDelayFromAllStages();
             filter.RecalculateTotalGainFromAllStages();
 
-            if ((filter.filterType == FilterType.Bandstop) && (filter.filterTopology == FilterTopology.MultipleFeedback))
+            bool isDifferential = filter.filterTopology == FilterTopology.DifferentialMF;
+            if ((filter.filterType == FilterType.Bandstop) && (filter.filterTopology == FilterTopology.MultipleFeedback || isDifferential))
             {
                 // The last stage (poles / 2) also holds the summing op amp and its resistors.
                 // Indexing stageNumber - 1 assumes list position matches stage number, which the
@@ -218,7 +219,7 @@ namespace FilterPro.Presenter.Design
                 if (stageNumber == (filter.filterSpec.NumberOfPoles / 2))
                 {
                     FilterStage intStage = filter.filterStageList[stageNumber - 1];
-                    OpAmp opampAdder = new OpAmp("OpAmpAdder");
+                    OpAmp opampAdder = new OpAmp(isDifferential ? "FDAadder" : "OpAmpAdder");
                     intStage.ElementList.Add(opampAdder);
 
                     Resistor Rup = new Resistor("R4", 10000);
@@ -229,12 +230,22 @@ namespace FilterPro.Presenter.Design
                     intStage.ElementList.Add(Rup);
                     intStage.ElementList.Add(Rdn);
                     intStage.ElementList.Add(Rp);
+                    if (isDifferential)
+                    {
+                        intStage.ElementList.Add(new Resistor("R4diff", Rup.Resistance));
+                        intStage.ElementList.Add(new Resistor("R5diff", Rdn.Resistance));
+                        intStage.ElementList.Add(new Resistor("R6diff", Rp.Resistance));
+                    }
                     intStage.FilterStageGain = filter.filterSpec.Gain;
 
                     if ((filter.filterSpec.NumberOfStages % 2) == 0)
                     {
                         Resistor R = new Resistor("R7", Rup.Resistance);
                         intStage.ElementList.Add(R);
+                        if (isDifferential)
+                        {
+                            intStage.ElementList.Add(new Resistor("R7diff", R.Resistance));
+                        }
                     }
 
                 }
@@ -335,7 +346,7 @@ namespace FilterPro.Presenter.Design
             // edit.
             dFilter.RecalculateTotalTransferFunctionFromAllStages();
 
-            if ((dFilter.filterType == FilterType.Bandstop) && (dFilter.filterTopology == FilterTopology.MultipleFeedback))
+            if ((dFilter.filterType == FilterType.Bandstop) && (dFilter.filterTopology == FilterTopology.MultipleFeedback || dFilter.filterTopology == FilterTopology.DifferentialMF))
             {
                 if (dFilter.filterSpec.NumberOfStages % 2 == 0)
                 {

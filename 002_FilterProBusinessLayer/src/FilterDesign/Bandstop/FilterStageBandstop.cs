@@ -41,7 +41,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
         {
             // Multiple-feedback bandstop stages always run with Q-enhancement on. The bandpass
             // parameter class then forces Ao to 1 regardless of the spec gain.
-            if (filterTopology == FilterTopology.MultipleFeedback)
+            if (filterTopology == FilterTopology.MultipleFeedback || filterTopology == FilterTopology.DifferentialMF)
             {
               Qenhancement = true;
             }
