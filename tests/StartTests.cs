@@ -72,14 +72,15 @@ namespace FilterPro.Tests
         }
 
         [Fact]
-        public void TheReportNeedsWpfAndTheProgramGoesOnWithoutIt()
+        public void GraphPrintsTheOpenDesignsResponseInRisingOrder()
         {
-            string[] printed = RunStart("poles 2", "design", "report parts.xps", "show")
-                .Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            string[] printed = RunStart("type lowpass", "response butterworth", "topology SallenKey", "gain 4", "frequency 1k", "poles 4",
+                "design", "graph 1 1k").Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
 
-            Assert.Contains("ReachFramework", printed[2]);
-            Assert.StartsWith("Error: ", printed[2]);
-            Assert.Equal(printed.Take(2), printed.Skip(3).Take(2));
+            Assert.Equal("1 Hz: 12.04 dB, 415.9 µs", printed[3]);
+            Assert.Equal("10 Hz: 12.04 dB, 415.9 µs", printed[4]);
+            Assert.Equal("1 kHz: 9.03 dB, 588.2 µs", printed.Last());
+            Assert.Equal(3 + 202, printed.Length);
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.IO;
@@ -175,6 +176,19 @@ namespace FilterProDT
                 case "migrate":
                     _presenter.Migrate20DesignFile(value);
                     _view.ShowActiveFilter();
+                    break;
+                case "graph":
+                    Filter shown = _view.ActiveFilter;
+                    double to = DeFormatter.ConvertFromUserFriendlyValue(words[2]);
+                    foreach (KeyValuePair<double, Complex> point in new SortedDictionary<double, Complex>(shown.TransferFunction))
+                    {
+                        if (point.Key >= number && point.Key <= to)
+                        {
+                            Console.WriteLine(string.Format(CultureInfo.CurrentCulture, "{0}: {1:F2} dB, {2:F1} µs",
+                                Formatter.ConvertToUserFriendlyValue(point.Key.ToString(CultureInfo.CurrentCulture), ElectricalUnitTypes.Hertz),
+                                DecibelsConverter.ConvertDecToDB(Complex.Abs(point.Value).ToString(CultureInfo.CurrentCulture)), shown.GroupDelay[point.Key]));
+                        }
+                    }
                     break;
                 case "report":
                     Report(value);
