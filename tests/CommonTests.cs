@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using FilterPro.Common;
 using FilterPro.Common.Enumerations;
 using FilterPro.Common.Mathematics;
@@ -75,6 +76,23 @@ namespace FilterPro.Tests
             Assert.Equal("10KΩ", Formatter.ConvertToUserFriendlyValue("10000", ElementTypes.Resistor));
             Assert.Equal("4.7nF", Formatter.ConvertToUserFriendlyValue(4.7e-9.ToString(), ElementTypes.Capacitor));
             Assert.Equal("Open", Formatter.FormatCapacitorValueUserFriendly("200000"));
+            Assert.Equal("100uF", Formatter.FormatCapacitorValueUserFriendly(1e-4.ToString()));
+        }
+
+        [Fact]
+        public void ACloneScalesItsOwnCurvesOnly()
+        {
+            Filter filter = FilterOf(FilterResponse.Butterworth, 2, 1, 0);
+            filter.AddToTotalTransferFunction(new Dictionary<double, Complex> { { 10, new Complex(0.5) } });
+            filter.AddToTotalGroupDelay(new Dictionary<double, double> { { 10, 100 } });
+
+            Filter clone = (Filter)filter.Clone();
+            clone.MultiplyTotalTransferFunctionByConstant(2);
+            clone.MultiplyTotalGroupDelayByConstant(2);
+
+            Assert.Equal(0.5, Complex.Abs(filter.TransferFunction[10]));
+            Assert.Equal(100, filter.GroupDelay[10]);
+            Assert.Equal(1.0, Complex.Abs(clone.TransferFunction[10]));
         }
     }
 }

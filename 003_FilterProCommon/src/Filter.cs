@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 
 using FilterPro.Common.Enumerations;
@@ -348,10 +349,10 @@ namespace FilterPro.Common
         /// <param name="stageTF"></param>
         public void SubtractFromTotalTransferFunction(IDictionary<double, Complex> stageTF)
         {
-            // When there is no total yet, the stage curve becomes the total instead of being
-            // divided out.
+            // When there is no total yet, the stage curve is divided out of unity, so the total
+            // becomes its reciprocal; where the stage is exactly zero the total stays 1.
             if (_transferFunction == null)
-                _transferFunction = new Dictionary<double, Complex>(stageTF);
+                _transferFunction = stageTF.ToDictionary(kvp => kvp.Key, kvp => kvp.Value == Complex.Zero ? new Complex(1) : 1 / kvp.Value);
             else
             {
                 if (stageTF == null)
@@ -464,10 +465,14 @@ namespace FilterPro.Common
         }
         public object Clone()
         {
-            // MemberwiseClone shares the list and spec, so both are replaced with copies. The
-            // transfer function and group delay dictionaries stay shared with the source.
+            // MemberwiseClone shares the list, the spec and the curves, so all are replaced with
+            // copies.
             Filter _f = MemberwiseClone() as Filter;
             _f._filterSpec = _filterSpec.Clone() as FilterSpec;
+            if (_transferFunction != null)
+                _f._transferFunction = new Dictionary<double, Complex>(_transferFunction);
+            if (_groupDelay != null)
+                _f._groupDelay = new Dictionary<double, double>(_groupDelay);
             _f._filterStageList = new List<FilterStage>();
             foreach (FilterStage _fs in _filterStageList)
                 _f._filterStageList.Add(_fs.Clone() as FilterStage);

@@ -54,9 +54,11 @@ namespace FilterPro.Common.Mathematics
                 return machValue;
             }
 
-            // At this point we are left with the SI prefix, just convert it.
-            string prefix = tmpVal.Substring(tmpVal.Length - 1);
-            tmpVal = tmpVal.Remove(tmpVal.Length - 1);
+            // At this point we are left with the SI prefix, just convert it. Deca is the one
+            // prefix of two letters.
+            int prefixLength = tmpVal.EndsWith("da", true, CultureInfo.CurrentCulture) ? 2 : 1;
+            string prefix = tmpVal.Substring(tmpVal.Length - prefixLength);
+            tmpVal = tmpVal.Remove(tmpVal.Length - prefixLength);
 
             // A bare prefix such as "k" scales zero and so returns 0.
             if (tmpVal.Length < 1)

@@ -128,9 +128,9 @@ namespace FilterPro.Common.Mathematics
                 prettyVal = Math.Round(prettyVal, 2);
                 return String.Format("{0}uF", prettyVal);
             }
-            // Exactly 1e-4 matches no branch and falls through to "Open"; above it, values stay in
-            // uF rounded to whole numbers, so 0.0025 shows as "2500uF".
-            if (capVald > Math.Pow(10.0, -4.0))
+            // From 1e-4 up, values stay in uF rounded to whole numbers, so 0.0025 shows as
+            // "2500uF".
+            if (capVald >= Math.Pow(10.0, -4.0))
             {
                 prettyVal = capVald * Math.Pow(10.0, 6.0);
                 prettyVal = Math.Round(prettyVal, 0);
