@@ -184,6 +184,52 @@ namespace FilterPro.Tests
             Assert.Equal(designed.TransferFunction.Keys, stage.TransferFunction.Keys);
         }
 
+        [Theory]
+        [InlineData(FilterType.Lowpass, FilterTopology.SallenKey, 4, 2, "C2", 15e-9, StandardValuePrefferedValueSeries.E24)]
+        [InlineData(FilterType.Lowpass, FilterTopology.MultipleFeedback, 4, 1, "R3", 5000, StandardValuePrefferedValueSeries.Exact)]
+        [InlineData(FilterType.Lowpass, FilterTopology.DifferentialMF, 3, 1, "R1", 20000, StandardValuePrefferedValueSeries.Exact)]
+        public void AFixedPartKeepsTheStagesPartsAndResponse(FilterType type, FilterTopology topology, int poles, int stageNumber, string part, double value,
+            StandardValuePrefferedValueSeries capacitors)
+        {
+            FilterSpec spec = Spec(poles, 4);
+            FilterStage exact = Design(type, FilterResponse.Butterworth, topology, spec).GetFilterStageByNumber(stageNumber);
+            Filter filter = new FilterDesigner(type, FilterResponse.Butterworth, topology, spec, StandardValuePrefferedValueSeries.Exact, capacitors).DesignActiveFilter();
+            FilterStage designed = filter.GetFilterStageByNumber(stageNumber);
+
+            FilterStage stage = new FilterStageDesigner(stageNumber, designed.FilterStageGain, type, filter.filterResponse, topology,
+                filter.filterSpec, filter.resistorTolerance, filter.capacitorTolerance, part, value).DesignActiveFilterStage();
+
+            Assert.Equal(value, Value(stage, part), 6);
+            Assert.Equal(designed.ElementList.Select(e => e.ID).OrderBy(id => id), stage.ElementList.Select(e => e.ID).OrderBy(id => id));
+            foreach (double f in new[] { 0.8, 1.0, 1.25 }.Select(k => k * exact.FilterStageFrequency))
+            {
+                double key = exact.TransferFunction.Keys.OrderBy(k => Math.Abs(Math.Log(k / f))).First();
+                Assert.Equal(Complex.Abs(exact.TransferFunction[key]), Complex.Abs(designed.TransferFunction[key]), 3);
+                Assert.Equal(Complex.Abs(exact.TransferFunction[key]), Complex.Abs(stage.TransferFunction[key]), 3);
+            }
+        }
+
+        [Fact]
+        public void ABandstopStageBuiltAroundR3KeepsTheDesignsR1ToR3()
+        {
+            Filter filter = Design(FilterType.Bandstop, FilterResponse.Butterworth, FilterTopology.SallenKey, Spec(4));
+            FilterStage designed = filter.GetFilterStageByNumber(1);
+
+            FilterStage stage = new FilterStageDesigner(1, designed.FilterStageGain, filter.filterType, filter.filterResponse, filter.filterTopology,
+                filter.filterSpec, filter.resistorTolerance, filter.capacitorTolerance, "R3", 5000).DesignActiveFilterStage();
+
+            Assert.Equal(Value(designed, "R1") / Value(designed, "R3"), Value(stage, "R1") / Value(stage, "R3"), 6);
+        }
+
+        [Fact]
+        public void EveryComplexBesselPoleMakesTwoBandStages()
+        {
+            foreach (int poles in new[] { 12, 16 })
+            {
+                Assert.Equal(poles / 2, Design(FilterType.Bandpass, FilterResponse.Bessel, FilterTopology.MultipleFeedback, Spec(poles)).filterStageList.Count);
+            }
+        }
+
         [Fact]
         public void A20LowpassFileMigratesToADesign()
         {

@@ -88,11 +88,11 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             fsParam.FilterStageBandwidth = Math.Round((fp.fr / fp.Qr), 3);
             // GBW is gain·f·Q·100. Example: gain 1, 1 kHz, Q 5 gives 500000.
             fsParam.FilterStageGBW = fsParam.FilterStageGain * fsParam.FilterStageFrequency * fsParam.FilterStageQ * 100;
-            fsParam.TransferFunction = fp.CalculateTransferFunction(filterSpec.Gain, filterSpec.CenterFrequency);
+            fsParam.TransferFunction = fp.CalculateTransferFunction(fp.Ao, filterSpec.CenterFrequency);
             // Each stage's response goes into the running totals, so repeated calls accumulate
             // rather than replace.
             base.AddToTotalTransferFunction(fsParam.TransferFunction);
-            fsParam.GroupDelay = fp.CalculateGroupDelay(filterSpec.Gain, filterSpec.CenterFrequency);
+            fsParam.GroupDelay = fp.CalculateGroupDelay(fp.Ao, filterSpec.CenterFrequency);
             base.AddToTotalGroupDelay(fsParam.GroupDelay);
 
             if (isDifferential)
@@ -159,9 +159,9 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
             fsParamM.FilterStageFrequency = Math.Round(fp.fr, 3);
             fsParamM.FilterStageBandwidth = Math.Round((fp.fr / fp.Qr), 3);
             fsParamM.FilterStageGBW = fsParamM.FilterStageGain * fsParamM.FilterStageFrequency * fsParamM.FilterStageQ * 100;
-            fsParamM.TransferFunction = fp.CalculateTransferFunction(filterSpec.Gain, filterSpec.CenterFrequency);
+            fsParamM.TransferFunction = fp.CalculateTransferFunction(fp.Ao, filterSpec.CenterFrequency);
             base.AddToTotalTransferFunction(fsParamM.TransferFunction);
-            fsParamM.GroupDelay = fp.CalculateGroupDelay(filterSpec.Gain, filterSpec.CenterFrequency);
+            fsParamM.GroupDelay = fp.CalculateGroupDelay(fp.Ao, filterSpec.CenterFrequency);
             base.AddToTotalGroupDelay(fsParamM.GroupDelay);
             
             if (isDifferential)

@@ -306,14 +306,14 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
     }//end function CalculateCapacitorC3br
 
     /// <summary>
-    /// R1 follows R3 (doubled in CalculateResistorR3br, halved here), then R2, else 1/(2π·fr·C1);
+    /// R1 follows R3 (halved in CalculateResistorR3br, doubled here), then R2, else 1/(2π·fr·C1);
     /// the last branch requires C1 to be set first.
     /// </summary>
     public Resistor CalculateResistorR1br()
     {
       if (_r3br != null)
       {
-        return _r1br = new Resistor("R1", StandardElementValue.FindStandardValueGeneric(_r3br.Resistance / 2.0, _resistorTol, StandardValueOptions.Closest));
+        return _r1br = new Resistor("R1", StandardElementValue.FindStandardValueGeneric(_r3br.Resistance * 2.0, _resistorTol, StandardValueOptions.Closest));
       }
       else if (_r2br != null)
       {

@@ -513,8 +513,8 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
                 // kΩ is calculated as the standard value nearest 10 kΩ.
                 twoPoleMFBParameters.R2hp.Resistance = StandardElementValue.FindStandardValueGeneric(twoPoleMFBParameters.R2hp.Resistance / 2.0, _resistorTol, StandardValueOptions.Closest);
             }
-            TransferFunction = twoPoleMFBParameters.CalculateTransferFunction(_stageGain, _filterSpec.PassbandFrequency);//creates the new transfer function and group delay properties for this stage.
-            GroupDelay = twoPoleMFBParameters.CalculateGroupDelay(_stageGain, _filterSpec.PassbandFrequency);
+            TransferFunction = twoPoleMFBParameters.CalculateTransferFunction(-_stageGain, _filterSpec.PassbandFrequency);//creates the new transfer function and group delay properties for this stage.
+            GroupDelay = twoPoleMFBParameters.CalculateGroupDelay(-_stageGain, _filterSpec.PassbandFrequency);
             // R2hp is the same object that sits in the caller's element list, so its halved value
             // is put back to leave the user's edited value unchanged.
             if (isDifferential) { twoPoleMFBParameters.R2hp.Resistance = diffR2hp; } //set R2 back if it was a differential filter.

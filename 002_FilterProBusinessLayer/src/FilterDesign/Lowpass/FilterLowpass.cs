@@ -151,8 +151,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                , 1000
                );
 
-            // R3 has to be set before R2 is calculated; otherwise the R3 calculation recurses
-            // without end.
+            // R3 has to be set before R2 is calculated, since R2 follows from it and the gain.
             filterParameters.R3 = r3;
 
             Resistor r2 = filterParameters.CalculateResistorR2(stageGain, filterSpec.PassbandFrequency);

@@ -63,7 +63,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                     // other stage is a second-order section.
                     if (_filterSpec.IsOddNumberedPoles && _stageNumber == 1) //only odd poles, and it is the first stage
                     {
-                        if (_filterTopology == Enumerations.FilterTopology.DifferentialNegFeedback)
+                        if (_filterTopology == Enumerations.FilterTopology.DifferentialNegFeedback || _filterTopology == Enumerations.FilterTopology.DifferentialMF)
                         {
                             Get1PoleDifferentialParameters(elementID, elementValue); 
                         }
@@ -102,9 +102,8 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
         {
             if (_filterSpec.IsOddNumberedPoles && _stageNumber == 1) //only odd poles, and it is the first stage
             {
-                // Recalculation also sends a DifferentialMF first stage to the differential
-                // one-pole path, while BuildFilterStageParameters only does so for
-                // DifferentialNegFeedback.
+                // As in BuildFilterStageParameters, a DifferentialMF first stage takes the
+                // differential one-pole path.
                 if (_filterTopology == Enumerations.FilterTopology.DifferentialNegFeedback || _filterTopology == Enumerations.FilterTopology.DifferentialMF)
                 {
                     Recalculate1PoleDifferentialTransferFunctionAndGroupDelay(elementList); 
@@ -596,10 +595,9 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 param.C2.Capacitance = Common.StandardElementValue.FindStandardValueGeneric(param.C2.Capacitance*2, _capacitorTol, Enumerations.StandardValueOptions.Closest);
             }
 
-            // This uses the unnegated gain, unlike Get2PoleMFBparameters, which passes the negated
-            // gain to the same calculations.
-            TransferFunction = param.CalculateTransferFunction(_stageGain, _filterSpec.PassbandFrequency);
-            GroupDelay = param.CalculateGroupDelay(_stageGain, _filterSpec.PassbandFrequency);
+            // Negated, as Get2PoleMFBparameters passes it to the same calculations.
+            TransferFunction = param.CalculateTransferFunction(-_stageGain, _filterSpec.PassbandFrequency);
+            GroupDelay = param.CalculateGroupDelay(-_stageGain, _filterSpec.PassbandFrequency);
 
             #region restore formerCapacitor
             if (isDifferential)

@@ -270,11 +270,10 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
       /// </summary>
       public virtual Resistor CalculateResistorR3(double gain)
       {
-         // When R2 is unset this calls itself again before any field changes, so it keeps
-         // recursing until the stack overflows; callers set R2 or R3 first.
+         // With R2 unset, R3 takes the 1000 ohms that the stages start from.
          if (_r2 == null)
          {
-            _r2 = CalculateResistorR3(gain);
+            return _r3 = new Resistor("R3", 1000);
          }
 
          return _r3 = new Resistor(

@@ -95,9 +95,16 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                         this._capacitorTol, StandardValueOptions.Closest);
                         
                 }
+                else if (this._r3 != null)
+                {
+                    // Any other R3 takes the whole sum R2 + R3 + R2·R3/R1.
+                    this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(this._a/
+                        (2*Math.PI*CutoffFrequency*(this._r2.Resistance + this._r3.Resistance + this._r2.Resistance*this._r3.Resistance/this._r1.Resistance)),
+                        this._capacitorTol, StandardValueOptions.Closest);
+                }
                 else
                 {
-                    // Here the denominator sum is taken as 2·R2.
+                    // With no R3 yet, the denominator sum is taken as 2·R2.
                     this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(this._a/(4*Math.PI*CutoffFrequency*this._r2.Resistance), this._capacitorTol,
                         StandardValueOptions.Closest);
                 }

@@ -111,11 +111,14 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             if (this._c1 != null)
             {
 
-                // Rounding down here to the previous standard value keeps C2 at or below the ratio
-                // C2/C1 = 4b / (a² − 4b + 4Gb). That ratio is needed for a real solution of R1 and
-                // R2.
-                this._c2.Capacitance = StandardElementValue.FindStandardValueGeneric(4.0 * this._c1.Capacitance * this._b /
-                    (Math.Pow(this._a, 2.0) - 4.0 * this._b + 4.0 * Gain * this._b), this._capacitorTol, StandardValueOptions.Previous);
+                // Rounding up here to the next standard value keeps C2 at or above the ratio C2/C1
+                // = 4b / (a² − 4b + 4Gb). That ratio is needed for a real solution of R1 and R2.
+                // R1 also needs C1 > (G − 1)·C2; where the next value breaks that, the previous
+                // one is taken instead.
+                double idealC2 = 4.0 * this._c1.Capacitance * this._b / (Math.Pow(this._a, 2.0) - 4.0 * this._b + 4.0 * Gain * this._b);
+                this._c2.Capacitance = StandardElementValue.FindStandardValueGeneric(idealC2, this._capacitorTol, StandardValueOptions.Next);
+                if (this._c1.Capacitance <= (Gain - 1.0) * this._c2.Capacitance)
+                    this._c2.Capacitance = StandardElementValue.FindStandardValueGeneric(idealC2, this._capacitorTol, StandardValueOptions.Previous);
                 return this._c2;
             }
             else if (this._r1 != null)
@@ -159,10 +162,13 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             if (this._c2 != null)
             {
 
-                // This is the inverse of the C2-from-C1 ratio, rounded to the nearest standard
-                // value.
-                this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(this._c2.Capacitance*(
-                    Math.Pow(this._a, 2.0) - 4.0 * this._b + 4.0*Gain*this._b)/(4.0*this._b), this._capacitorTol, StandardValueOptions.Closest);
+                // This is the inverse of the C2-from-C1 ratio, rounded down to the previous standard
+                // value so that C1 stays at or below it. Where that leaves C1 at or below (G − 1)·C2,
+                // which gives R1 no positive value, it is rounded to the nearest value instead.
+                double idealC1 = this._c2.Capacitance * (Math.Pow(this._a, 2.0) - 4.0 * this._b + 4.0 * Gain * this._b) / (4.0 * this._b);
+                this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(idealC1, this._capacitorTol, StandardValueOptions.Previous);
+                if (this._c1.Capacitance <= (Gain - 1.0) * this._c2.Capacitance)
+                    this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(idealC1, this._capacitorTol, StandardValueOptions.Closest);
 
                 return this._c1;
             }
