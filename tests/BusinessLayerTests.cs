@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using FilterPro.BusinessLayer.DesignMigration;
 using FilterPro.BusinessLayer.Exceptions;
 using FilterPro.BusinessLayer.FilterDesign;
@@ -230,28 +232,71 @@ namespace FilterPro.Tests
             }
         }
 
-        [Fact]
-        public void A20LowpassFileMigratesToADesign()
+        /// <summary>
+        /// Runs the action with the given culture as the thread's current culture.
+        /// </summary>
+        private static void InCulture(string culture, Action action)
+        {
+            CultureInfo current = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+                action();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = current;
+            }
+        }
+
+        /// <summary>
+        /// A copy of a data file with some of its lines (counted from 0) replaced.
+        /// </summary>
+        private static string DataFileWith(string name, params string[] lineAndText)
+        {
+            string[] lines = File.ReadAllLines(DataFile(name));
+            for (int i = 0; i < lineAndText.Length; i += 2)
+            {
+                lines[int.Parse(lineAndText[i], CultureInfo.InvariantCulture)] = lineAndText[i + 1];
+            }
+            string path = Path.GetTempFileName();
+            File.WriteAllLines(path, lines);
+            return path;
+        }
+
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("de-DE")]
+        public void A20LowpassFileMigratesToADesign(string culture)
         {
             string message = string.Empty;
-            Filter filter = null;
+            Filter filter = null, chebyshev = null;
 
-            Assert.True(new MigrateLowpassOrHighpass().Migrate20LowpassOrHighpassDesignFiles(DataFile("Lowpass20.csv"), ref message, ref filter));
+            InCulture(culture, () =>
+            {
+                Assert.True(new MigrateLowpassOrHighpass().Migrate20LowpassOrHighpassDesignFiles(DataFile("Lowpass20.csv"), ref message, ref filter));
+                Assert.True(new MigrateLowpassOrHighpass().Migrate20LowpassOrHighpassDesignFiles(DataFileWith("Lowpass20.csv", "1", "Chebychev", "14", "0.5"),
+                    ref message, ref chebyshev));
+            });
 
             Assert.Equal("Lowpass, Sallen Key, Butterworth", filter.filterName);
             Assert.Equal(4, filter.filterSpec.NumberOfPoles);
             Assert.Equal(3.0, filter.filterSpec.Gain, 3);
             Assert.Equal(StandardValuePrefferedValueSeries.E96, filter.resistorTolerance);
             Assert.Equal(StandardValuePrefferedValueSeries.E12, filter.capacitorTolerance);
+            Assert.Equal(FilterResponse.Chebyshev05dB, chebyshev.filterResponse);
         }
 
-        [Fact]
-        public void A20BandstopFileMigratesToADesign()
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("de-DE")]
+        public void A20BandstopFileMigratesToADesign(string culture)
         {
+            string path = DataFileWith("Bandstop20.csv", "0", "2000017,2,0,0,9500.5", "7", "1,9.5kHz,1.5,14.1", "8", "2,10.5kHz,1.5,14.1");
             string message = string.Empty;
             Filter filter = null;
 
-            Assert.True(new MigrateBandpassOrBandstop().Migrate20BandpassOrBandstopDesignFiles(DataFile("Bandstop20.csv"), ref message, ref filter));
+            InCulture(culture, () => Assert.True(new MigrateBandpassOrBandstop().Migrate20BandpassOrBandstopDesignFiles(path, ref message, ref filter)));
 
             Assert.Equal(FilterType.Bandstop, filter.filterType);
             Assert.Equal(FilterTopology.MultipleFeedback, filter.filterTopology);
@@ -259,6 +304,12 @@ namespace FilterPro.Tests
             Assert.Equal(1000, filter.filterSpec.PassbandBandwidth);
             Assert.Equal(4, filter.filterSpec.NumberOfPoles);
             Assert.Equal(2, filter.filterStageList.Count);
+            Assert.Equal(9500.5, filter.filterSpec.CursorFrequency);
+            Assert.Equal(2.25, filter.filterSpec.Gain, 6);
+            // The migration has let go of the file.
+            using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+            }
         }
 
         [Fact]

@@ -32,13 +32,13 @@ namespace FilterPro.BusinessLayer.DesignMigration
             {
                 throw new ValueParseException(Properties.Resources.EXC_VERSION_INFORMATION_DESIGN_FILE, versionS);
             }
-            // The poles and cursor fields are parsed with the current culture and without
-            // stripping quotes, unlike the version field.
+            // The poles and cursor fields are parsed without stripping quotes, unlike the version
+            // field; the cursor, like the other numbers of the file, with the invariant culture.
             if (!int.TryParse(parts[1], out poles))
             {
                 throw new ValueParseException(Properties.Resources.EXC_NO_OF_POLES_DESIGN_FILE, parts[1]);
             }
-            if (!double.TryParse(parts[4], out cursorFreq))
+            if (!double.TryParse(parts[4], NumberStyles.Float, CultureInfo.InvariantCulture, out cursorFreq))
             {
                 throw new ValueParseException(Properties.Resources.EXC_CURSOR_FREQUENCY_DESIGN_FILE, parts[4]);
             }
@@ -131,37 +131,39 @@ namespace FilterPro.BusinessLayer.DesignMigration
         {
             try
             {
-                StreamReader reader = new StreamReader(filePath);
-                for (int i = 1; i <= 7; i++)
+                using (StreamReader reader = new StreamReader(filePath))
                 {
-                    reader.ReadLine();
-                }
-                // For example, 6 poles gives 3 stages and 5 poles also gives 3.
-                int stage = (numberOfPoles + 1) / 2;
-                double[] gain = new double[stage];
-                for (int i = 0; i < stage; i++)
-                {
-                    string line = reader.ReadLine();
-                    string[] parts = line.Split(',');
-                    string gainS = parts[2].Replace("\"", "");
-                    double g;
-                    if (string.IsNullOrEmpty(gainS))
+                    for (int i = 1; i <= 7; i++)
                     {
-                        gain[i] = 1;
+                        reader.ReadLine();
                     }
-                    else if(double.TryParse(gainS, out g))
+                    // For example, 6 poles gives 3 stages and 5 poles also gives 3.
+                    int stage = (numberOfPoles + 1) / 2;
+                    double[] gain = new double[stage];
+                    for (int i = 0; i < stage; i++)
                     {
-                        gain[i] = g;
+                        string line = reader.ReadLine();
+                        string[] parts = line.Split(',');
+                        string gainS = parts[2].Replace("\"", "");
+                        double g;
+                        if (string.IsNullOrEmpty(gainS))
+                        {
+                            gain[i] = 1;
+                        }
+                        else if(double.TryParse(gainS, NumberStyles.Float, CultureInfo.InvariantCulture, out g))
+                        {
+                            gain[i] = g;
+                        }
+                        else
+                        {
+                            throw new ValueParseException(string.Format(CultureInfo.InvariantCulture,Properties.Resources.EXC_VALUE_PARSE_GAIN_1,gainS), gainS);
+                        }
                     }
-                    else
+                    totalGain = 1;
+                    for (int i = 0; i < stage; i++)
                     {
-                        throw new ValueParseException(string.Format(CultureInfo.InvariantCulture,Properties.Resources.EXC_VALUE_PARSE_GAIN_1,gainS), gainS);
+                        totalGain = totalGain * gain[i];
                     }
-                }
-                totalGain = 1;
-                for (int i = 0; i < stage; i++)
-                {
-                    totalGain = totalGain * gain[i];
                 }
             }
             catch (Exception ex)
@@ -245,7 +247,7 @@ namespace FilterPro.BusinessLayer.DesignMigration
                 }
                 f1 = fo / Q;
             }
-            catch (DesignMigrationException ex)
+            catch (Exception ex)
             {
                 message = ex.Message;
                 return false;
@@ -288,64 +290,66 @@ namespace FilterPro.BusinessLayer.DesignMigration
         {
             try
             {
-                StreamReader reader = new StreamReader(filePath);
-                for (int i = 1; i <= 4; i++)
+                using (StreamReader reader = new StreamReader(filePath))
                 {
-                    reader.ReadLine();
-                }
-                string line = reader.ReadLine();
-                string[] parts = line.Split(',');
-                string cap = parts[0].Replace("\"", "");
-                string res = parts[1].Replace("\"", "");
-                int capInt = 0;
-                int resInt = 0;
-                if (int.TryParse(cap, out capInt))
-                {
-                    switch (capInt)
+                    for (int i = 1; i <= 4; i++)
                     {
-                        case 0:
-                            capStdVal = StandardValuePrefferedValueSeries.E6;
-                            break;
-                        case 1:
-                            capStdVal = StandardValuePrefferedValueSeries.E12;
-                            break;
-                        case 2:
-                            capStdVal = StandardValuePrefferedValueSeries.E24;
-                            break;
+                        reader.ReadLine();
                     }
-                }
-                else
-                {
-                    throw new ValueParseException(Properties.Resources.EXC_VALUE_PARSE_CAPACITOR_1, cap);
-                }
-                if (int.TryParse(res, out resInt))
-                {
-                    switch (resInt)
+                    string line = reader.ReadLine();
+                    string[] parts = line.Split(',');
+                    string cap = parts[0].Replace("\"", "");
+                    string res = parts[1].Replace("\"", "");
+                    int capInt = 0;
+                    int resInt = 0;
+                    if (int.TryParse(cap, out capInt))
                     {
-                        // For resistors, code 0 maps to Exact, while for capacitors it maps to E6.
-                        case 0:
-                            resStdVal = StandardValuePrefferedValueSeries.Exact;
-                            break;
-                        case 1:
-                            resStdVal = StandardValuePrefferedValueSeries.E12;
-                            break;
-                        case 2:
-                            resStdVal = StandardValuePrefferedValueSeries.E24;
-                            break;
-                        case 3:
-                            resStdVal = StandardValuePrefferedValueSeries.E48;
-                            break;
-                        case 4:
-                            resStdVal = StandardValuePrefferedValueSeries.E96;
-                            break;
-                        case 5:
-                            resStdVal = StandardValuePrefferedValueSeries.E192;
-                            break;
+                        switch (capInt)
+                        {
+                            case 0:
+                                capStdVal = StandardValuePrefferedValueSeries.E6;
+                                break;
+                            case 1:
+                                capStdVal = StandardValuePrefferedValueSeries.E12;
+                                break;
+                            case 2:
+                                capStdVal = StandardValuePrefferedValueSeries.E24;
+                                break;
+                        }
                     }
-                }
-                else
-                {
-                    throw new ValueParseException(Properties.Resources.EXC_VALUE_PARSE_RESISTOR_1, res);
+                    else
+                    {
+                        throw new ValueParseException(Properties.Resources.EXC_VALUE_PARSE_CAPACITOR_1, cap);
+                    }
+                    if (int.TryParse(res, out resInt))
+                    {
+                        switch (resInt)
+                        {
+                            // For resistors, code 0 maps to Exact, while for capacitors it maps to E6.
+                            case 0:
+                                resStdVal = StandardValuePrefferedValueSeries.Exact;
+                                break;
+                            case 1:
+                                resStdVal = StandardValuePrefferedValueSeries.E12;
+                                break;
+                            case 2:
+                                resStdVal = StandardValuePrefferedValueSeries.E24;
+                                break;
+                            case 3:
+                                resStdVal = StandardValuePrefferedValueSeries.E48;
+                                break;
+                            case 4:
+                                resStdVal = StandardValuePrefferedValueSeries.E96;
+                                break;
+                            case 5:
+                                resStdVal = StandardValuePrefferedValueSeries.E192;
+                                break;
+                        }
+                    }
+                    else
+                    {
+                        throw new ValueParseException(Properties.Resources.EXC_VALUE_PARSE_RESISTOR_1, res);
+                    }
                 }
             }
             catch (Exception ex)

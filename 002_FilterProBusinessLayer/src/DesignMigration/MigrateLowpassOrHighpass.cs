@@ -52,15 +52,15 @@ namespace FilterPro.BusinessLayer.DesignMigration
                     throw new DesignMigrationException(Resources.EXC_DESIGNMIGRATION_CANNOT_PARSE_NUMBER_OF_POLES);
 
                 // Get and check the cut off frequency
-                if (!double.TryParse(splitString[2], out cutOffFreq))
+                if (!double.TryParse(splitString[2], NumberStyles.Float, CultureInfo.InvariantCulture, out cutOffFreq))
                     throw new DesignMigrationException(Resources.EXC_DESIGNMIGRATION_CANNOT_PARSE_CUTOFF_FREQUENCY);
 
                 // Get and check the R1 seed
-                if (!double.TryParse(splitString[3], out r1Seed))
+                if (!double.TryParse(splitString[3], NumberStyles.Float, CultureInfo.InvariantCulture, out r1Seed))
                     throw new DesignMigrationException(Resources.EXC_DESIGNMIGRATION_CANNOT_PARSE_R1_SEED);
 
                 // Get and check the cursor frequency
-                if (!double.TryParse(splitString[4], out cursorFreq))
+                if (!double.TryParse(splitString[4], NumberStyles.Float, CultureInfo.InvariantCulture, out cursorFreq))
                     throw new DesignMigrationException(Resources.EXC_DESIGNMIGRATION_CANNOT_PARSE_CURSOR_FREQUENCY);
 
                 ////////////////////////////////////////////////
@@ -255,53 +255,54 @@ namespace FilterPro.BusinessLayer.DesignMigration
             try
             {
                 // Open and read .CSV file
-                System.IO.StreamReader sr = new System.IO.StreamReader(filePath);
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(filePath))
+                {
+                    // Read first 4 lines
+                    for (int counter = 1; counter <= 4; ++counter)
+                        sr.ReadLine();
 
-                // Read first 4 lines
-                for (int counter = 1; counter <= 4; ++counter)
-                    sr.ReadLine();
+                    // Read in standard value series and pick out specific line
+                    string line = sr.ReadLine();
+                    // This is the fifth line of the file; the capacitor code is its first cell and the
+                    // resistor code its second.
+                    string[] splitString = line.Split(new char[] { ',' });
 
-                // Read in standard value series and pick out specific line
-                string line = sr.ReadLine();
-                // This is the fifth line of the file; the capacitor code is its first cell and the
-                // resistor code its second.
-                string[] splitString = line.Split(new char[] { ',' });
-
-                string strCapStdVal = splitString[0].Replace("\"","");
-                string strResStdVal = splitString[1].Replace("\"", "");
+                    string strCapStdVal = splitString[0].Replace("\"","");
+                    string strResStdVal = splitString[1].Replace("\"", "");
                 
-                int intCapStdVal = 0;
-                int intResStdVal = 0;
+                    int intCapStdVal = 0;
+                    int intResStdVal = 0;
 
-                if (int.TryParse(strCapStdVal, out intCapStdVal))
-                {
-                    // The capacitor codes 0, 1 and 2 map to E6, E12 and E24; any other integer
-                    // leaves capStdVal unchanged.
-                    if (intCapStdVal == 0) capStdVal = StandardValuePrefferedValueSeries.E6;
-                    else if (intCapStdVal == 1) capStdVal = StandardValuePrefferedValueSeries.E12;
-                    else if (intCapStdVal == 2) capStdVal = StandardValuePrefferedValueSeries.E24;
-                }
-                else
-                {
-                    throw new ValueParseException(string.Format(CultureInfo.InvariantCulture, 
-                        Resources.EXC_VALUE_PARSE_CAPACITOR_1, strCapStdVal), strCapStdVal);
-                }
+                    if (int.TryParse(strCapStdVal, out intCapStdVal))
+                    {
+                        // The capacitor codes 0, 1 and 2 map to E6, E12 and E24; any other integer
+                        // leaves capStdVal unchanged.
+                        if (intCapStdVal == 0) capStdVal = StandardValuePrefferedValueSeries.E6;
+                        else if (intCapStdVal == 1) capStdVal = StandardValuePrefferedValueSeries.E12;
+                        else if (intCapStdVal == 2) capStdVal = StandardValuePrefferedValueSeries.E24;
+                    }
+                    else
+                    {
+                        throw new ValueParseException(string.Format(CultureInfo.InvariantCulture, 
+                            Resources.EXC_VALUE_PARSE_CAPACITOR_1, strCapStdVal), strCapStdVal);
+                    }
 
-                if (int.TryParse(strResStdVal, out intResStdVal))
-                {
-                    // The resistor codes are 0 to 5 and, unlike the capacitor codes, 0 means Exact;
-                    // any other integer leaves resStdVal unchanged.
-                    if (intResStdVal == 0) resStdVal = StandardValuePrefferedValueSeries.Exact;
-                    else if (intResStdVal == 1) resStdVal = StandardValuePrefferedValueSeries.E12;
-                    else if (intResStdVal == 2) resStdVal = StandardValuePrefferedValueSeries.E24;
-                    else if (intResStdVal == 3) resStdVal = StandardValuePrefferedValueSeries.E48;
-                    else if (intResStdVal == 4) resStdVal = StandardValuePrefferedValueSeries.E96;
-                    else if (intResStdVal == 5) resStdVal = StandardValuePrefferedValueSeries.E192;
-                }
-                else
-                {
-                    throw new ValueParseException(string.Format(CultureInfo.InvariantCulture,
-                        Resources.EXC_VALUE_PARSE_RESISTOR_1, strResStdVal), strResStdVal);
+                    if (int.TryParse(strResStdVal, out intResStdVal))
+                    {
+                        // The resistor codes are 0 to 5 and, unlike the capacitor codes, 0 means Exact;
+                        // any other integer leaves resStdVal unchanged.
+                        if (intResStdVal == 0) resStdVal = StandardValuePrefferedValueSeries.Exact;
+                        else if (intResStdVal == 1) resStdVal = StandardValuePrefferedValueSeries.E12;
+                        else if (intResStdVal == 2) resStdVal = StandardValuePrefferedValueSeries.E24;
+                        else if (intResStdVal == 3) resStdVal = StandardValuePrefferedValueSeries.E48;
+                        else if (intResStdVal == 4) resStdVal = StandardValuePrefferedValueSeries.E96;
+                        else if (intResStdVal == 5) resStdVal = StandardValuePrefferedValueSeries.E192;
+                    }
+                    else
+                    {
+                        throw new ValueParseException(string.Format(CultureInfo.InvariantCulture,
+                            Resources.EXC_VALUE_PARSE_RESISTOR_1, strResStdVal), strResStdVal);
+                    }
                 }
             }
             catch (Exception ex)
@@ -321,55 +322,54 @@ namespace FilterPro.BusinessLayer.DesignMigration
         /// <returns>True if the operation succeeded; False otherwise.</returns>
         private bool GetGainFromLowpassOrHighpassDesignFile(string filePath, ref double totalGain, int numberOfPoles)
         {
-            // The reader is never closed in this method, so the file handle is held until the
-            // reader is finalized.
             try
             {
                 // Open and read .CSV file
-                System.IO.StreamReader sr = new System.IO.StreamReader(filePath);
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(filePath))
+                {
+                    // Read first 7 lines
+                    for (int counter = 1; counter <= 7; ++counter)
+                        sr.ReadLine();
 
-                // Read first 7 lines
-                for (int counter = 1; counter <= 7; ++counter)
-                    sr.ReadLine();
+                    // Determing how many lines to read
+                    int stageAmount = (numberOfPoles + 1) / 2;
 
-                // Determing how many lines to read
-                int stageAmount = (numberOfPoles + 1) / 2;
-
-                // Read in gain and pick out specific line
-                double[] gain = new double[stageAmount];
+                    // Read in gain and pick out specific line
+                    double[] gain = new double[stageAmount];
                 
-                // The rows start at line 8 of the file, and the gain is in the third cell of each
-                // row.
-                for (int counter = 0; counter < stageAmount; ++counter)
-                {
-                    string line = sr.ReadLine();
-                    string[] splitString = line.Split(new char[] { ',' });
-
-                    string gainAsString = splitString[2].Replace("\"","");
-                    double gainAsDouble;
-
-                    // A blank gain cell counts as unity gain, so it leaves the product unchanged.
-                    if (string.IsNullOrEmpty(gainAsString))
+                    // The rows start at line 8 of the file, and the gain is in the third cell of each
+                    // row.
+                    for (int counter = 0; counter < stageAmount; ++counter)
                     {
-                        gain[counter] = 1;
-                    }
-                    else if (double.TryParse(gainAsString, out gainAsDouble))
-                    {
-                        gain[counter] = gainAsDouble;
-                    }
-                    else
-                    {
-                        throw new ValueParseException(string.Format(CultureInfo.InvariantCulture,
-                            Resources.EXC_VALUE_PARSE_GAIN_1, gainAsString), gainAsString);
-                    }
-                }
+                        string line = sr.ReadLine();
+                        string[] splitString = line.Split(new char[] { ',' });
 
-                // The total gain is the product of the stage gains; for example, 2, 1.5 and blank
-                // give 2 × 1.5 × 1 = 3.
-                totalGain = 1;
-                for (int counter = 0; counter < stageAmount; ++counter)
-                {
-                    totalGain = totalGain * gain[counter];
+                        string gainAsString = splitString[2].Replace("\"","");
+                        double gainAsDouble;
+
+                        // A blank gain cell counts as unity gain, so it leaves the product unchanged.
+                        if (string.IsNullOrEmpty(gainAsString))
+                        {
+                            gain[counter] = 1;
+                        }
+                        else if (double.TryParse(gainAsString, NumberStyles.Float, CultureInfo.InvariantCulture, out gainAsDouble))
+                        {
+                            gain[counter] = gainAsDouble;
+                        }
+                        else
+                        {
+                            throw new ValueParseException(string.Format(CultureInfo.InvariantCulture,
+                                Resources.EXC_VALUE_PARSE_GAIN_1, gainAsString), gainAsString);
+                        }
+                    }
+
+                    // The total gain is the product of the stage gains; for example, 2, 1.5 and blank
+                    // give 2 × 1.5 × 1 = 3.
+                    totalGain = 1;
+                    for (int counter = 0; counter < stageAmount; ++counter)
+                    {
+                        totalGain = totalGain * gain[counter];
+                    }
                 }
             }
             catch (Exception ex)
@@ -395,23 +395,22 @@ namespace FilterPro.BusinessLayer.DesignMigration
             {
                 // The response name is on line 2 and the ripple on line 15, after skipping 12
                 // lines.
-                System.IO.StreamReader sr = new System.IO.StreamReader(filePath);
-
-                // Skip first line
-                sr.ReadLine();
-
-                // Read in response type
-                string sResponse = sr.ReadLine().Replace("\"",""); ;
-
-                // Skip lines
-                for (int counter = 1; counter <= 12; ++counter)
+                string sResponse, ripText;
+                using (System.IO.StreamReader sr = new System.IO.StreamReader(filePath))
+                {
+                    // Skip first line
                     sr.ReadLine();
 
-                // Read in ripple
-                string ripText = sr.ReadLine().Replace("\"",""); ;
+                    // Read in response type
+                    sResponse = sr.ReadLine().Replace("\"",""); ;
 
-                // Close the stream
-                sr.Close();
+                    // Skip lines
+                    for (int counter = 1; counter <= 12; ++counter)
+                        sr.ReadLine();
+
+                    // Read in ripple
+                    ripText = sr.ReadLine().Replace("\"",""); ;
+                }
 
                 // Transform response type string to FilterResponse value
                 ripple = 0;
@@ -432,7 +431,7 @@ namespace FilterPro.BusinessLayer.DesignMigration
                     // The file spells this "Chebychev", while the enum values use "Chebyshev".
                     case "Chebychev":
                         double dRipTxt = 0;
-                        if (double.TryParse(ripText, out dRipTxt))
+                        if (double.TryParse(ripText, NumberStyles.Float, CultureInfo.InvariantCulture, out dRipTxt))
                         {
                             // A Chebyshev response with zero ripple is rejected rather than
                             // treated as Butterworth.
