@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using FilterPro.BusinessLayer.Exceptions;
 using FilterPro.Common;
@@ -168,6 +169,36 @@ namespace FilterPro.Tests
 
             Assert.Equal("Design file version: Cannot open the design " + file + ".\nThe file was saved with the newer version 99.1." + Environment.NewLine, printed);
             Assert.Null(_view.ActiveFilter);
+        }
+
+        /// <summary>
+        /// A type that is no part of a design, and that marks when an object of it is made.
+        /// </summary>
+        [Serializable]
+        public class Stranger
+        {
+            public static bool Made;
+
+            [OnDeserialized]
+            private void OnDeserialized(StreamingContext context)
+            {
+                Made = true;
+            }
+        }
+
+        [Fact]
+        public void AFileNamingATypeOutsideADesignIsRefusedBeforeAnyOfItRuns()
+        {
+            string file = Path.GetTempFileName();
+            using (Stream stream = File.OpenWrite(file))
+            {
+                new BinaryFormatter().Serialize(stream, new Stranger());
+            }
+
+            var error = Assert.Throws<SerializationException>(() => _presenter.DeserializeDesignFromDisk(file));
+
+            Assert.Contains(typeof(Stranger).FullName, error.Message);
+            Assert.False(Stranger.Made);
         }
 
         [Fact]

@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using FilterPro.Common;
 using System.IO;
@@ -17,7 +21,7 @@ namespace FilterPro.DataAccessLayer
 		/// <param name="fileName"></param>
 		public void SerializeToDisk(Filter serFilter, string fileName)
 		{
-			using (Stream fs = File.Open(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+			using (Stream fs = File.Open(fileName, FileMode.Create, FileAccess.ReadWrite))
 			{
 				var bf = new BinaryFormatter();
 				bf.Serialize(fs, serFilter);		// filter info
@@ -36,6 +40,7 @@ namespace FilterPro.DataAccessLayer
 			using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
 			{
 				var bf = new BinaryFormatter();
+				bf.Binder = new DesignBinder();
 
 				// filter
 				objFilter = bf.Deserialize(fs) as Filter;	// filter info
@@ -54,6 +59,40 @@ namespace FilterPro.DataAccessLayer
 					objFilter.IsFilterSaved = true;
 					objFilter.DiskLocation = fileName;
 				}
+			}
+		}
+
+		/// <summary>
+		/// Lets a design file name only the types a saved design is made of: those of the design's
+		/// own assemblies, the lists of its stages and parts, and the version and culture records
+		/// of its file attributes. Any other type is refused before an object of it is made.
+		/// </summary>
+		private sealed class DesignBinder : SerializationBinder
+		{
+			private static readonly string[] DesignAssemblies = { "FilterPro.Common", "FilterPro.BusinessLayer", "FilterPro.DataAccessLayer" };
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName, false);
+				if (type == null || !IsDesignType(type))
+				{
+					throw new SerializationException(string.Format(CultureInfo.InvariantCulture, "The file names the type {0}, which is not part of a design.", typeName));
+				}
+				return type;
+			}
+
+			private static bool IsDesignType(Type type)
+			{
+				if (type.IsArray)
+				{
+					return IsDesignType(type.GetElementType());
+				}
+				if (type.IsGenericType)
+				{
+					return type.GetGenericTypeDefinition() == typeof(List<>) && type.GetGenericArguments().All(IsDesignType);
+				}
+				return DesignAssemblies.Contains(type.Assembly.GetName().Name) || type == typeof(Version) || type == typeof(Guid) ||
+					(type.Assembly == typeof(CultureInfo).Assembly && type.Namespace == typeof(CultureInfo).Namespace);
 			}
 		}
 	}
