@@ -73,17 +73,23 @@ namespace FilterPro.DesignReport
                 double x = (width - text.Width) / 2.0;
                 double y = (height - text.Height) / 2.0;
 
+                ctx.PushTransform(mat);
                 ctx.DrawText(text, new System.Windows.Point(x, y));
 
             }
 
             return drawingVisual;
         }
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         // Convert a Bitmap to a WPF BitmapSource. The result can be used in the Set Property of Image.Source
         internal static BitmapSource GetBitmapSource(Bitmap _image) 
             {   Bitmap NETImage = _image;  
                 IntPtr hBitmap = NETImage.GetHbitmap(); 
                 BitmapSource WPFBitmap = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());  
+                // The source holds its own copy of the pixels, so the GDI bitmap is deleted.
+                DeleteObject(hBitmap);
                 return WPFBitmap; 
             }
 
@@ -169,6 +175,7 @@ namespace FilterPro.DesignReport
         {
             string saveAsXPSFileName = filePath;
             string saveAsPDFstring = saveToFileName; 
+            NiXPSObjects.NOPackage package = null;
             #region Save As Pdf file
             try
             {
@@ -182,7 +189,7 @@ namespace FilterPro.DesignReport
                     _isNiXPSinitialized = true;
                 }
 
-                NiXPSObjects.NOPackage package = NiXPSObjects.NOPackage.readPackageFromFile(saveAsXPSFileName);
+                package = NiXPSObjects.NOPackage.readPackageFromFile(saveAsXPSFileName);
 
                 //
                 // We assume we want to export the first document of input file
@@ -203,16 +210,21 @@ namespace FilterPro.DesignReport
                 //   progress
                 //
                 document.exportToPDF(saveAsPDFstring, progressReporter);
-
-                // since we do not need the input package anymore
-                // we can release its resources
-                NiXPSObjects.NOPackage.destroyPackage(ref package);
             }
             catch (System.Exception e)
             {
                 // Every failure, including one in Initialize, is rethrown as a plain Exception
                 // built from the resource message and the inner message.
                 throw new Exception(string.Format(Properties.Resources.EXC_CANNOT_GENERATE_PDF, e.Message));
+            }
+            finally
+            {
+                // since we do not need the input package anymore
+                // we can release its resources, whether the export went through or not
+                if (package != null)
+                {
+                    NiXPSObjects.NOPackage.destroyPackage(ref package);
+                }
             }
             #endregion
         }
@@ -239,6 +251,11 @@ namespace FilterPro.DesignReport
         {
             try
             {
+                // The document of the last GetDocument call holds the file open until it is closed.
+                if (xpsDoc != null)
+                {
+                    xpsDoc.Close();
+                }
                 xpsDoc = null;
                 File.Delete(filePath);
             }

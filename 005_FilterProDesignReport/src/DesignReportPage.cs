@@ -101,8 +101,10 @@ namespace FilterPro.DesignReport
 
             Bitmap bstream = Resources.hdr_ti_logo;
             footerBitmap = bstream;
-            // The logo is converted once per page instance; GetFooter draws footerBitmapSource.
+            // The logo is converted once per page instance; GetFooter draws footerBitmapSource,
+            // so the bitmap read from the resources is let go.
             footerBitmapSource = DesignReport.GetBitmapSource(footerBitmap);
+            footerBitmap.Dispose();
             
         }
         protected Point workAreaTopLeft;
@@ -177,8 +179,9 @@ namespace FilterPro.DesignReport
 
             ctx.DrawImage(footerBitmapSource, new Rect(footerImageTopLeft, footerImageBottomRight));
 
-            // x is 775 − 200.25 plus half the text width; the text starts at y 986.
-            Point footerTextTopLeft = new Point(this.workAreaBottomRight.X - (pageSize.Width / 4) + footerTitleText.Width / 2, this.workAreaBottomRight.Y+5);
+            // The text is centred on x 775 − 200.25, so it starts half its width to the left; it
+            // starts at y 986.
+            Point footerTextTopLeft = new Point(this.workAreaBottomRight.X - (pageSize.Width / 4) - footerTitleText.Width / 2, this.workAreaBottomRight.Y+5);
             
             ctx.DrawText(footerTitleText, footerTextTopLeft);
             ctx.Close();

@@ -61,7 +61,8 @@ namespace FilterPro.DesignReport
                         Bitmap tempBitmap = graph;
                         Bitmap newBitmap = new Bitmap(tempBitmap, new Size((int)(tempBitmap.Width * factor), (int)(tempBitmap.Height * factor)));
                         graph = newBitmap;
-                        
+                        // A copy scaled for the height above is not needed any more.
+                        if (tempBitmap != _uppergraph) tempBitmap.Dispose();
                     }
 
 
@@ -73,6 +74,8 @@ namespace FilterPro.DesignReport
                     Point bottomRight = new Point(topLeft.X + graphBMS.Width, topLeft.Y + graphBMS.Height);
                     
                     ctx.DrawImage(graphBMS, new Rect(topLeft, bottomRight));
+                    // The scaled copy is drawn; the caller's graph stays as it was.
+                    if (graph != _uppergraph) graph.Dispose();
                 }
 
                 graph = _lowerGraph;
@@ -99,7 +102,7 @@ namespace FilterPro.DesignReport
                         Bitmap tempBitmap = graph;
                         Bitmap newBitmap = new Bitmap(tempBitmap, new Size((int)(tempBitmap.Width * factor), (int)(tempBitmap.Height * factor)));
                         graph = newBitmap;
-                        
+                        if (tempBitmap != _lowerGraph) tempBitmap.Dispose();
                     }
 
 
@@ -110,6 +113,7 @@ namespace FilterPro.DesignReport
                     Point bottomRight = new Point(topLeft.X + graphBMS.Width, topLeft.Y + graphBMS.Height);
 
                     ctx.DrawImage(graphBMS, new Rect(topLeft, bottomRight));
+                    if (graph != _lowerGraph) graph.Dispose();
                 }
 
                 ctx.Close();
