@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using FilterPro.BusinessLayer.DesignMigration;
 using FilterPro.BusinessLayer.Exceptions;
 using FilterPro.BusinessLayer.FilterDesign;
@@ -229,23 +228,6 @@ namespace FilterPro.Tests
             foreach (int poles in new[] { 12, 16 })
             {
                 Assert.Equal(poles / 2, Design(FilterType.Bandpass, FilterResponse.Bessel, FilterTopology.MultipleFeedback, Spec(poles)).filterStageList.Count);
-            }
-        }
-
-        /// <summary>
-        /// Runs the action with the given culture as the thread's current culture.
-        /// </summary>
-        private static void InCulture(string culture, Action action)
-        {
-            CultureInfo current = Thread.CurrentThread.CurrentCulture;
-            try
-            {
-                Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
-                action();
-            }
-            finally
-            {
-                Thread.CurrentThread.CurrentCulture = current;
             }
         }
 

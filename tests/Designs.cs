@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using FilterPro.BusinessLayer.FilterDesign;
 using FilterPro.Common;
 using FilterPro.Common.Enumerations;
@@ -65,6 +67,23 @@ namespace FilterPro.Tests
                 Console.SetOut(output);
             }
             return printed.ToString();
+        }
+
+        /// <summary>
+        /// Runs the action with the given culture as the thread's current culture.
+        /// </summary>
+        public static void InCulture(string culture, Action action)
+        {
+            CultureInfo current = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+                action();
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = current;
+            }
         }
 
         public static string DataFile(string name)

@@ -64,6 +64,11 @@ namespace FilterPro.Tests
             var q = _view.filterList.Select(f => f.filterMaxQ).ToList();
             Assert.Equal(q.OrderBy(x => x), q);
 
+            _view.filterSpec.PassbandRipple = 1.5;
+            InCulture("de-DE", () => _presenter.BuildFilterList());
+
+            Assert.Contains(FilterResponse.Chebyshev, _view.filterList.Select(f => f.filterResponse));
+
             _view.filterType = FilterType.Allpass;
             _view.filterSpec.PhaseDelay = 0.0005;
             _presenter.BuildFilterList();

@@ -95,8 +95,8 @@ namespace FilterPro.Presenter.Design
                     {
                         // Turns the display text into a bare number, putting the spec ripple in
                         // place of the %ripple% token; the generic Chebyshev entry thus parses to
-                        // the user's own ripple.
-                        String ripple = chebyshevText.Replace("Chebyshev", "").Replace(" dB", "").Replace("%ripple%", this._view.filterSpec.PassbandRipple.ToString(CultureInfo.InvariantCulture));
+                        // the user's own ripple. The texts and the parse use the current culture.
+                        String ripple = chebyshevText.Replace("Chebyshev", "").Replace(" dB", "").Replace("%ripple%", this._view.filterSpec.PassbandRipple.ToString(CultureInfo.CurrentCulture));
                         if (double.TryParse(ripple, out passbandRipple))
                         {
                             // Drops fixed-ripple variants above the spec ripple, and drops the
