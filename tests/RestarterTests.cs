@@ -24,12 +24,18 @@ namespace FilterPro.Tests
             }
         }
 
-        [Fact]
-        public void StartsTheProgramOnceTheOldProcessHasEnded()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void StartsTheProgramOnceTheOldProcessHasEnded(bool endedBeforeTheRestarter)
         {
             string marker = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             using (Process old = Process.Start("sleep", "1"))
             {
+                if (endedBeforeTheRestarter)
+                {
+                    old.WaitForExit();
+                }
                 string script = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".sh");
                 File.WriteAllText(script, "#!/bin/sh\ntouch " + marker + "\n");
                 Process.Start("chmod", "+x " + script).WaitForExit();

@@ -44,10 +44,17 @@ namespace FilterProDt.Restarter
 
                 }
                 Console.WriteLine("Restarting FilterPro Desktop.");
-                //attach to the old process
-                System.Diagnostics.Process oldprocess = System.Diagnostics.Process.GetProcessById(currentFilterProProcessID);
+                //attach to the old process; one that has already ended leaves nothing to wait for
+                System.Diagnostics.Process oldprocess = null;
+                try
+                {
+                    oldprocess = System.Diagnostics.Process.GetProcessById(currentFilterProProcessID);
+                }
+                catch (ArgumentException) when (currentFilterProProcessID != -1)
+                {
+                }
                 //wait 
-                while (oldprocess.HasExited == false)
+                while (oldprocess != null && oldprocess.HasExited == false)
                 {
                     // Polls twice a second until the old process has exited, and only then starts
                     // the new one.
