@@ -80,12 +80,13 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 return this._c1;
             }
             // If R2 is missing, it is computed first and the method continues on to R1, R3 and C1.
-            // If R2 already exists, the method returns early.
+            // If R2 already exists, the method returns early, unless an R3 other than R2 is set
+            // too: that pair takes the whole sum R2 + R3 + R2·R3/R1 below.
             if (this._r2 == null)
             {
                 this._r2 = this.CalculateResistorR2(Gain, CutoffFrequency);
             }
-            else
+            else if (this._r3 == null || this._r3.Resistance == this._r2.Resistance)
             {
                 // When R3 = R2, the sum R2 + R3 + R2·R3/R1 becomes R2(2 − Gain), because R2/R1 =
                 // −Gain.
@@ -94,13 +95,6 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                     this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(this._a/((2 - Gain)*2*Math.PI*CutoffFrequency*this._r2.Resistance),
                         this._capacitorTol, StandardValueOptions.Closest);
                         
-                }
-                else if (this._r3 != null)
-                {
-                    // Any other R3 takes the whole sum R2 + R3 + R2·R3/R1.
-                    this._c1.Capacitance = StandardElementValue.FindStandardValueGeneric(this._a/
-                        (2*Math.PI*CutoffFrequency*(this._r2.Resistance + this._r3.Resistance + this._r2.Resistance*this._r3.Resistance/this._r1.Resistance)),
-                        this._capacitorTol, StandardValueOptions.Closest);
                 }
                 else
                 {
