@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using FilterPro.BusinessLayer.DesignMigration;
@@ -234,12 +233,12 @@ namespace FilterPro.Tests
         /// <summary>
         /// A copy of a data file with some of its lines (counted from 0) replaced.
         /// </summary>
-        private static string DataFileWith(string name, params string[] lineAndText)
+        private static string DataFileWith(string name, params (int Line, string Text)[] replacements)
         {
             string[] lines = File.ReadAllLines(DataFile(name));
-            for (int i = 0; i < lineAndText.Length; i += 2)
+            foreach (var replacement in replacements)
             {
-                lines[int.Parse(lineAndText[i], CultureInfo.InvariantCulture)] = lineAndText[i + 1];
+                lines[replacement.Line] = replacement.Text;
             }
             string path = Path.GetTempFileName();
             File.WriteAllLines(path, lines);
@@ -257,7 +256,7 @@ namespace FilterPro.Tests
             InCulture(culture, () =>
             {
                 Assert.True(new MigrateLowpassOrHighpass().Migrate20LowpassOrHighpassDesignFiles(DataFile("Lowpass20.csv"), ref message, ref filter));
-                Assert.True(new MigrateLowpassOrHighpass().Migrate20LowpassOrHighpassDesignFiles(DataFileWith("Lowpass20.csv", "1", "Chebychev", "14", "0.5"),
+                Assert.True(new MigrateLowpassOrHighpass().Migrate20LowpassOrHighpassDesignFiles(DataFileWith("Lowpass20.csv", (1, "Chebychev"), (14, "0.5")),
                     ref message, ref chebyshev));
             });
 
@@ -274,7 +273,7 @@ namespace FilterPro.Tests
         [InlineData("de-DE")]
         public void A20BandstopFileMigratesToADesign(string culture)
         {
-            string path = DataFileWith("Bandstop20.csv", "0", "2000017,2,0,0,9500.5", "7", "1,9.5kHz,1.5,14.1", "8", "2,10.5kHz,1.5,14.1");
+            string path = DataFileWith("Bandstop20.csv", (0, "2000017,2,0,0,9500.5"), (7, "1,9.5kHz,1.5,14.1"), (8, "2,10.5kHz,1.5,14.1"));
             string message = string.Empty;
             Filter filter = null;
 
