@@ -149,9 +149,8 @@ namespace FilterPro.Common
             double _max = DoubleCollection[0];
             foreach (double item in DoubleCollection)
             {
-                double _val = (double)item;
-                if (_val > _max)
-                    _max = _val; 
+                if (item > _max)
+                    _max = item;
             }
             return _max;
         }
@@ -161,9 +160,8 @@ namespace FilterPro.Common
             double _max = DoubleCollection[0];
             foreach (double item in DoubleCollection)
             {
-                double _val = (double)item;
-                if (_val > _max)
-                    _max = _val;
+                if (item > _max)
+                    _max = item;
             }
             return _max;
         }
@@ -173,9 +171,8 @@ namespace FilterPro.Common
             double _min = DoubleCollection[0];
             foreach (double item in DoubleCollection)
             {
-                double _val = (double)item;
-                if (_val < _min)
-                    _min = _val;
+                if (item < _min)
+                    _min = item;
             }
             return _min;
         }
@@ -184,9 +181,8 @@ namespace FilterPro.Common
             double _min = DoubleCollection[0];
             foreach (double item in DoubleCollection)
             {
-                double _val = (double)item;
-                if (_val < _min)
-                    _min = _val;
+                if (item < _min)
+                    _min = item;
             }
             return _min;
         }
@@ -205,28 +201,23 @@ namespace FilterPro.Common
                 switch (activeFilter.filterResponse)
                 {
                     case FilterResponse.Chebyshev:
-                        double _gain = activeFilter.filterSpec.Gain;
                         // The gain is passed as text built with the current culture. Example: a
                         // gain of 10 gives 20 dB, and with a 1 dB ripple the result is 19.
-                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(_gain.ToString()), 3) - activeFilter.filterSpec.PassbandRipple;
+                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(activeFilter.filterSpec.Gain.ToString()), 3) - activeFilter.filterSpec.PassbandRipple;
                         break;
                     case FilterResponse.Chebyshev05dB:
-                        double _gain05 = activeFilter.filterSpec.Gain;
-                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(_gain05.ToString()), 3) - 0.5;
+                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(activeFilter.filterSpec.Gain.ToString()), 3) - 0.5;
                         break;
                     case FilterResponse.Chebyshev1dB:
-                        double _gain1 = activeFilter.filterSpec.Gain;
-                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(_gain1.ToString()), 3) - 1.0;
+                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(activeFilter.filterSpec.Gain.ToString()), 3) - 1.0;
                         break;
                     case FilterResponse.Chebyshev2dB:
-                        double _gain2 = activeFilter.filterSpec.Gain;
-                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(_gain2.ToString()), 3) - 2.0;
+                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(activeFilter.filterSpec.Gain.ToString()), 3) - 2.0;
                         break;
                     // Chebyshev_3dB, and every non-Chebyshev response for odd order, end up here
                     // with 3 dB subtracted.
                     default:
-                        double _gain3 = activeFilter.filterSpec.Gain;
-                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(_gain3.ToString()), 3) - 3.0;
+                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(activeFilter.filterSpec.Gain.ToString()), 3) - 3.0;
                         break;
                 }
             }
@@ -239,10 +230,9 @@ namespace FilterPro.Common
                     case FilterResponse.Chebyshev2dB:
                     case FilterResponse.Chebyshev3dB:
                     case FilterResponse.Chebyshev:
-                        double _gain = activeFilter.filterSpec.Gain;
                         // Even-order Chebyshev responses sit at full gain at the corner, so no
                         // ripple is subtracted. Example: a gain of 1 gives 0.
-                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(_gain.ToString()), 3);
+                        _cFA = Math.Round(DecibelsConverter.ConvertDecToDB(activeFilter.filterSpec.Gain.ToString()), 3);
                         break;
                     default:
                         // Non-Chebyshev responses take the usual 3 dB point. Example: a gain of 1

@@ -160,21 +160,21 @@ namespace FilterPro.Common
                 if (!string.IsNullOrEmpty(_filterName))
                     return _filterName;
 
-                string _tn;
+                string topologyName;
                 // Falls back to the enum name when the topology has no display text.
-                if (!CommonUtils.FilterTopologyCollection.TryGetValue(_filterTopology, out _tn))
-                    _tn = _filterTopology.ToString();
-                string _pass;
+                if (!CommonUtils.FilterTopologyCollection.TryGetValue(_filterTopology, out topologyName))
+                    topologyName = _filterTopology.ToString();
+                string responseName;
 
-                if (!CommonUtils.FilterResponseCollection.TryGetValue(_filterResponse, out _pass))
-                    _pass = _filterResponse.ToString();
+                if (!CommonUtils.FilterResponseCollection.TryGetValue(_filterResponse, out responseName))
+                    responseName = _filterResponse.ToString();
 
                 // Only the generic Chebyshev text carries the %ripple% placeholder, and it is
                 // filled from the spec's ripple. Example: ripple 1.5 gives "Chebyshev 1.5 dB".
                 if (_filterSpec != null)
-                    _pass = _pass.Replace("%ripple%", _filterSpec.PassbandRipple.ToString());
+                    responseName = responseName.Replace("%ripple%", _filterSpec.PassbandRipple.ToString());
 
-                return _filterType.ToString() + ", " + _tn + ", " + _pass;
+                return _filterType.ToString() + ", " + topologyName + ", " + responseName;
             }
             set
             {
@@ -509,16 +509,16 @@ namespace FilterPro.Common
         public readonly double NewValue;
         public readonly int StageNumber;
         public readonly double Gain;
-        public readonly FilterResponse FR;
-        public readonly FilterTopology FT;
-        public UIFilterDataChanged(string elementID, double newValue, int stageNumber, double gain, FilterResponse fr, FilterTopology ft)
+        public readonly FilterResponse Response;
+        public readonly FilterTopology Topology;
+        public UIFilterDataChanged(string elementID, double newValue, int stageNumber, double gain, FilterResponse response, FilterTopology topology)
         {
             ElementID = elementID;
             NewValue = newValue;
             StageNumber = stageNumber;
             Gain = gain;
-            FR = fr;
-            FT = ft;
+            Response = response;
+            Topology = topology;
         }
     }
     #endregion

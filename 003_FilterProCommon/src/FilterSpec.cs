@@ -300,9 +300,7 @@ namespace FilterPro.Common
         {
             // Every field is a value type, so this shallow copy is fully independent of the
             // original.
-            FilterSpec fs = this.MemberwiseClone() as FilterSpec;
-
-            return fs;
+            return this.MemberwiseClone();
         }
 
         #endregion

@@ -204,9 +204,7 @@ namespace FilterPro.Common
         {
             // Shallow copy: the clone shares ElementList and both dictionaries with the original,
             // so changing an element through either affects both.
-            FilterStage fs = this.MemberwiseClone() as FilterStage;
-
-            return fs;
+            return this.MemberwiseClone();
         }
 
         #endregion

@@ -15,12 +15,12 @@ namespace FilterPro.Common.Mathematics
         /// Converts the value to a user friendly value.
         /// </summary>
         /// <param name="value">The value to convert.</param>
-        /// <param name="_elementType">The type of element.</param>
+        /// <param name="elementType">The type of element.</param>
         /// <returns></returns>
-        public static string ConvertToUserFriendlyValue(string value, ElementTypes _elementType)
+        public static string ConvertToUserFriendlyValue(string value, ElementTypes elementType)
         {
             string retval = "";
-            switch (_elementType)
+            switch (elementType)
             {
                 case ElementTypes.Capacitor:
                     {

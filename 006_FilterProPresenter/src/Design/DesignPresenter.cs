@@ -185,8 +185,8 @@ namespace FilterPro.Presenter.Design
             string elementID = e.Value.ElementID;
             double newValue = e.Value.NewValue;
             double stageGain = e.Value.Gain;
-            FilterResponse filterResponse = e.Value.FR;
-            FilterTopology filterTopology = e.Value.FT;
+            FilterResponse filterResponse = e.Value.Response;
+            FilterTopology filterTopology = e.Value.Topology;
 
 
             // Works on a clone so the active filter stays unchanged until the finished copy is
