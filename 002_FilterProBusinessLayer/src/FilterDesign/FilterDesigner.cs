@@ -84,7 +84,7 @@ namespace FilterPro.BusinessLayer.FilterDesign
 			
 			// Initialize building properties for creating 2-stage filter
 			// Assume low or high pass filter
-			newFilter.filterSpec.NumberOfStages = (int)Math.Ceiling((double)newFilter.filterSpec.NumberOfPoles / 2d);
+			newFilter.filterSpec.NumberOfStages = (int)Math.Ceiling(newFilter.filterSpec.NumberOfPoles / 2d);
 
 			// Each bandpass or bandstop stage covers two poles, so those types never carry an odd
 			// first-order stage.

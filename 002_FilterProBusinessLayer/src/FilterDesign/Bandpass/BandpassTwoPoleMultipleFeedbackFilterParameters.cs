@@ -400,7 +400,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandpass
                     (Decimal)(_r1bp.Resistance + _r3bp.Resistance);
                 Decimal denom = (Decimal)((_r1bp.Resistance * _r2bp.Resistance * _r3bp.Resistance) * _c1bp.Capacitance * _c2bp.Capacitance) /
                     (Decimal)(_r1bp.Resistance + _r3bp.Resistance);
-                w_2 = (double)System.Math.Abs((decimal)num * (decimal)(1 + w2 * (double)denom) / (decimal)(System.Math.Pow(1 - w2 * (double)denom, 2.0D) *
+                w_2 = (double)System.Math.Abs(num * (decimal)(1 + w2 * (double)denom) / (decimal)(System.Math.Pow(1 - w2 * (double)denom, 2.0D) *
                     (1 + w2 * (System.Math.Pow((double)num, 2.0D) / System.Math.Pow(1 - w2 * (double)denom, 2.0D)))));
                 // The delay is scaled by 10^6, which gives microseconds if the formula returns
                 // seconds.

@@ -67,7 +67,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
             // A new parameter object is built on each call, so any element value set on an earlier
             // call is not carried over; only the adjusted element and the values derived from it
             // are used.
-            IBandstopTwoPole _2PoleBandstop = new BandstopTwoPoleSallenKeyFilterParameters(_filterSpec, _stageNoLP, _filterResponse, _stageGain, _cType, _resistorTol, _capacitorTol) as IBandstopTwoPole;
+            IBandstopTwoPole _2PoleBandstop = new BandstopTwoPoleSallenKeyFilterParameters(_filterSpec, _stageNoLP, _filterResponse, _stageGain, _cType, _resistorTol, _capacitorTol);
             
             // do the fancy manual adjust based on element ID returned
             Capacitor _c1;
@@ -218,7 +218,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Bandstop
             // This rebuilds the parameter object from an existing element list without re-picking
             // values. Every ID from C1 to R5 must be present, because Find returns null for a
             // missing ID and that null is passed straight to the setters.
-            IBandstopTwoPole _2PoleBandstop = new BandstopTwoPoleSallenKeyFilterParameters(_filterSpec, _stageNoLP, _filterResponse, _stageGain, _cType, _resistorTol, _capacitorTol) as IBandstopTwoPole;
+            IBandstopTwoPole _2PoleBandstop = new BandstopTwoPoleSallenKeyFilterParameters(_filterSpec, _stageNoLP, _filterResponse, _stageGain, _cType, _resistorTol, _capacitorTol);
             _2PoleBandstop.C1br = (Capacitor)elementList.Find(ele => ele.ID == "C1");
             _2PoleBandstop.C2br = (Capacitor)elementList.Find(ele => ele.ID == "C2");
             _2PoleBandstop.C3br = (Capacitor)elementList.Find(ele => ele.ID == "C3");

@@ -200,16 +200,16 @@ namespace FilterPro.BusinessLayer.FilterDesign.Highpass
                                  : Settings.Default.NumSamplesAboveThresholdFrequency;
             // The element products are cast to decimal. A value outside decimal's range throws
             // OverflowException.
-            var temp = (decimal)(_r2hp.Resistance * (_c1hp.Capacitance + _c2hp.Capacitance) +
+            var b1 = (decimal)(_r2hp.Resistance * (_c1hp.Capacitance + _c2hp.Capacitance) +
                        (1.0 - gain) * _r1hp.Resistance * _c2hp.Capacitance);
-            var temp1 = (decimal)(_r1hp.Resistance * _r2hp.Resistance * _c1hp.Capacitance * _c2hp.Capacitance);
+            var b2 = (decimal)(_r1hp.Resistance * _r2hp.Resistance * _c1hp.Capacitance * _c2hp.Capacitance);
 
             do
             {
-                var temp2 = Math.Pow(2.0 * Math.PI * step, 2.0);
-                var temp3 = (decimal)temp2 * temp1;
-                var gd = (double)Math.Abs(temp * (1 + temp3) / (decimal)(Math.Pow((1.0 - (double)temp3), 2.0) *
-                    (1.0 + temp2 * (Math.Pow((double)temp, 2.0) / Math.Pow((1.0 - (double)temp3), 2.0)))));
+                var wSquared = Math.Pow(2.0 * Math.PI * step, 2.0);
+                var wSquaredB2 = (decimal)wSquared * b2;
+                var gd = (double)Math.Abs(b1 * (1 + wSquaredB2) / (decimal)(Math.Pow((1.0 - (double)wSquaredB2), 2.0) *
+                    (1.0 + wSquared * (Math.Pow((double)b1, 2.0) / Math.Pow((1.0 - (double)wSquaredB2), 2.0)))));
                 // The result is scaled by 1e6, so a delay in seconds is stored in microseconds.
                 resultDictionary.Add(step, 1e6 * gd);
                 step = Math.Pow(10, 1 +

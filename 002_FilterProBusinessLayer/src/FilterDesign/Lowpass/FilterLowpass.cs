@@ -102,7 +102,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
          // Total gain is spread evenly over the stages: gain 4 over 2 stages gives 2 per stage,
          // rounded to 3 decimals.
          double stageGain
-            = Math.Round(Math.Pow(filterSpec.Gain, 1.0 / (double)filterSpec.NumberOfStages), 3);
+            = Math.Round(Math.Pow(filterSpec.Gain, 1.0 / filterSpec.NumberOfStages), 3);
 
          ILowpassOnePole filterParameters
             = new LowpassOnePoleFilterParameters(
@@ -176,7 +176,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
          // Negative because the differential stage inverts; the reported gain is negated back to
          // positive.
          double stageGain
-            = -Math.Round(Math.Pow(filterSpec.Gain, 1.0 / (double)filterSpec.NumberOfStages), 3);
+            = -Math.Round(Math.Pow(filterSpec.Gain, 1.0 / filterSpec.NumberOfStages), 3);
 
          ILowpassOnePole filterParameters =
             new LowpassOnePoleDifferentialFilterParameters(
@@ -238,7 +238,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
       {
          // The MFB stage inverts, so the gain passed to the calculations is negative.
          double stageGain
-            = -Math.Round(Math.Pow(filterSpec.Gain, 1.0 / (double)filterSpec.NumberOfStages), 3);
+            = -Math.Round(Math.Pow(filterSpec.Gain, 1.0 / filterSpec.NumberOfStages), 3);
 
          ILowpassTwoPoleMultipleFeedback filterParameters =
             new LowpassTwoPoleMultipleFeedbackFilterParameters(
@@ -331,7 +331,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
       protected virtual void Get2PoleSKparameters(int stageNo)
       {
          double stageGain
-            = Math.Round(Math.Pow(filterSpec.Gain, 1.0 / (double)filterSpec.NumberOfStages), 3);
+            = Math.Round(Math.Pow(filterSpec.Gain, 1.0 / filterSpec.NumberOfStages), 3);
 
          ILowpassTwoPoleSallenKey filterParameters
             = new LowpassTwoPoleSallenKeyFilterParameters(

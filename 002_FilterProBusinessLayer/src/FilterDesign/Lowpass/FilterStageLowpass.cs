@@ -176,9 +176,9 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
 
             #region Element List
 
-            List<Common.Element> hoo = new List<Common.Element>();
-            hoo.Add(resistor);
-            hoo.Add(capacitor);
+            List<Common.Element> elementList = new List<Common.Element>();
+            elementList.Add(resistor);
+            elementList.Add(capacitor);
             // The gain resistors R2 and R3 are added only when the gain is above 1; a unity-gain
             // stage has neither.
             if (_stageGain > 1)
@@ -204,13 +204,13 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                     param.R3 = resistorR3;
                     resistorR2 = param.CalculateResistorR2(_stageGain, _filterSpec.PassbandFrequency);
                 }
-                hoo.Add(resistorR2);
-                hoo.Add(resistorR3);
+                elementList.Add(resistorR2);
+                elementList.Add(resistorR3);
             }
             Common.OpAmp opamp = new Common.OpAmp("OpAmp");
-            hoo.Add(opamp);
+            elementList.Add(opamp);
 
-            ElementList = hoo;
+            ElementList = elementList;
             #endregion
 
             TransferFunction = param.CalculateTransferFunction(_stageGain, _filterSpec.PassbandFrequency);
@@ -271,20 +271,20 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
 
             // Element order is R1, R2, C1 and then the mirrored components, each copied by value
             // into its diff partner.
-            List<Common.Element> hoo = new List<Common.Element>();
-            hoo.Add(resistor);
-            hoo.Add(resistorR2);
-            hoo.Add(capacitor);
+            List<Common.Element> elementList = new List<Common.Element>();
+            elementList.Add(resistor);
+            elementList.Add(resistorR2);
+            elementList.Add(capacitor);
             // The mirrored half of the differential stage gets the same values, so both sides
             // match.
-            hoo.Add(new Common.Capacitor("C1diff", capacitor.Capacitance));
-            hoo.Add(new Common.Resistor("R1diff", resistor.Resistance));
-            hoo.Add(new Common.Resistor("R2diff", resistorR2.Resistance));
+            elementList.Add(new Common.Capacitor("C1diff", capacitor.Capacitance));
+            elementList.Add(new Common.Resistor("R1diff", resistor.Resistance));
+            elementList.Add(new Common.Resistor("R2diff", resistorR2.Resistance));
 
             Common.OpAmp opamp = new Common.OpAmp("FDA");
-            hoo.Add(opamp);
+            elementList.Add(opamp);
 
-            ElementList = hoo;
+            ElementList = elementList;
             #endregion
 
             TransferFunction = param.CalculateTransferFunction(stageGain, _filterSpec.PassbandFrequency);
@@ -400,20 +400,20 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
 
             #region Element List
 
-            List<Common.Element> hoo = new List<Common.Element>();
-            hoo.Add(resistor1);
-            hoo.Add(resistor2);
-            hoo.Add(resistor3);
-            hoo.Add(capacitor1);
-            hoo.Add(capacitor2);
+            List<Common.Element> elementList = new List<Common.Element>();
+            elementList.Add(resistor1);
+            elementList.Add(resistor2);
+            elementList.Add(resistor3);
+            elementList.Add(capacitor1);
+            elementList.Add(capacitor2);
 
             #region - differential capacitor and resistors
             if (isDifferential)
             {
-                hoo.Add(new Common.Capacitor("C1diff", capacitor1.Capacitance));
-                hoo.Add(new Common.Resistor("R1diff", resistor1.Resistance));
-                hoo.Add(new Common.Resistor("R2diff", resistor2.Resistance));
-                hoo.Add(new Common.Resistor("R3diff", resistor3.Resistance));
+                elementList.Add(new Common.Capacitor("C1diff", capacitor1.Capacitance));
+                elementList.Add(new Common.Resistor("R1diff", resistor1.Resistance));
+                elementList.Add(new Common.Resistor("R2diff", resistor2.Resistance));
+                elementList.Add(new Common.Resistor("R3diff", resistor3.Resistance));
             }
             #endregion
 
@@ -421,9 +421,9 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             // A differential stage uses a fully differential amplifier and a single-ended stage
             // uses a plain op-amp.
             opamp = (isDifferential) ? new Common.OpAmp("FDA") : new Common.OpAmp("OpAmp");
-            hoo.Add(opamp);
+            elementList.Add(opamp);
 
-            ElementList = hoo;
+            ElementList = elementList;
 
             #endregion
         }
@@ -490,11 +490,11 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             
             #region Element List
 
-            List<Common.Element> hoo = new List<Common.Element>();
-            hoo.Add(resistor1);
-            hoo.Add(resistor2);
-            hoo.Add(capacitor1);
-            hoo.Add(capacitor2);
+            List<Common.Element> elementList = new List<Common.Element>();
+            elementList.Add(resistor1);
+            elementList.Add(resistor2);
+            elementList.Add(capacitor1);
+            elementList.Add(capacitor2);
 
             // As in the one-pole stage, the gain-setting pair R3 and R4 exists only when the gain
             // is above 1.
@@ -521,15 +521,15 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                     param.R3 = resistorR3;
                     resistorR4 = param.CalculateResistorR4(_stageGain);
                 }
-                hoo.Add(resistorR3);
-                hoo.Add(resistorR4);
+                elementList.Add(resistorR3);
+                elementList.Add(resistorR4);
             }
 
             Common.OpAmp opamp = new Common.OpAmp("OpAmp");
-            hoo.Add(opamp);
+            elementList.Add(opamp);
 
 
-            ElementList = hoo;
+            ElementList = elementList;
             #endregion
 
             TransferFunction = param.CalculateTransferFunction(_stageGain, _filterSpec.PassbandFrequency);

@@ -133,15 +133,15 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
             // R2 is a root of the quadratic a·C2 = ωC1C2·2R2 + b(1 − K)/R2 … rearranged as R2 =
             // (a·C2 ∓ √(a²C2² − 4b·C1·C2(1 − K))) / (4πf·C1·C2). The smaller root is taken when
             // the discriminant is non-negative.
-            double tmp = Math.Pow(this._a*this._c2.Capacitance, 2) -
+            double discriminant = Math.Pow(this._a*this._c2.Capacitance, 2) -
                          4*this._b*this._c1.Capacitance*this._c2.Capacitance*(1 - Gain);
             double den = 4*Math.PI*CutoffFrequency*this._c1.Capacitance*this._c2.Capacitance;
-            if (tmp >= 0)
+            if (discriminant >= 0)
                 
                 this._r2.Resistance = StandardElementValue.FindStandardValueGeneric(
-                    Math.Abs(this._a*this._c2.Capacitance - Math.Sqrt(tmp))/den, this._resistorTol, StandardValueOptions.Closest);
+                    Math.Abs(this._a*this._c2.Capacitance - Math.Sqrt(discriminant))/den, this._resistorTol, StandardValueOptions.Closest);
             else
-                this._r2.Resistance = StandardElementValue.FindStandardValueGeneric(Math.Sqrt(Math.Pow(this._a * this._c2.Capacitance, 2) + Math.Abs(tmp)) / den, this._resistorTol, StandardValueOptions.Closest); 
+                this._r2.Resistance = StandardElementValue.FindStandardValueGeneric(Math.Sqrt(Math.Pow(this._a * this._c2.Capacitance, 2) + Math.Abs(discriminant)) / den, this._resistorTol, StandardValueOptions.Closest); 
 
             return this._r2;
         }
@@ -196,7 +196,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
 
         public override IDictionary<double, Complex> CalculateTransferFunction(double Gain, double Frequency)
         {
-            IDictionary<double, Complex> tmp = new Dictionary<double, Complex>();
+            IDictionary<double, Complex> transferFunction = new Dictionary<double, Complex>();
             double SF = Settings.Default.StartFrequency;
             int j = 0;
 
@@ -209,7 +209,7 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 Complex s = 2*Math.PI*Complex.I*SF;
                 // At DC this reduces to −R2/R1, the inverting gain. The s term equals B1 in
                 // CalculateGroupDelay and the s² term equals B2.
-                tmp.Add(SF, -(this._r2.Resistance / this._r1.Resistance) /
+                transferFunction.Add(SF, -(this._r2.Resistance / this._r1.Resistance) /
                     (1 + s * this._c1.Capacitance * (this._r2.Resistance + this._r3.Resistance + this._r2.Resistance * this._r3.Resistance / this._r1.Resistance) +
                      Complex.Pow(s, 2) * this._r2.Resistance * this._r3.Resistance * this._c1.Capacitance * this._c2.Capacitance));
                 // The first sample is at StartFrequency and every later one is at 10^(1 +
@@ -220,37 +220,37 @@ namespace FilterPro.BusinessLayer.FilterDesign.Lowpass
                 j++;
 
             } while (j <= ns);
-            return tmp;
+            return transferFunction;
         }
 
         public override IDictionary<double, double> CalculateGroupDelay(double Gain, double Frequency)
         {
-            IDictionary<double, double> tmp = new Dictionary<double, double>();
+            IDictionary<double, double> groupDelay = new Dictionary<double, double>();
             double SF = Settings.Default.StartFrequency;
             int j = 0;
             int ns = Frequency < Settings.Default.ThresholdFrequency ? Settings.Default.NumSamplesBelowThresholdFrequency : Settings.Default.NumSamplesAboveThresholdFrequency;
             // The coefficients go through decimal for the delay arithmetic. The cast throws
             // OverflowException if a value is outside decimal's range.
-            decimal B1 = (decimal)(double)(this._c1.Capacitance * (this._r2.Resistance + this._r3.Resistance +
+            decimal B1 = (decimal)(this._c1.Capacitance * (this._r2.Resistance + this._r3.Resistance +
                                         this._r2.Resistance * this._r3.Resistance / this._r1.Resistance));
-            decimal B2 = (decimal)(double)(this._r2.Resistance * this._r3.Resistance * this._c1.Capacitance * this._c2.Capacitance);
+            decimal B2 = (decimal)(this._r2.Resistance * this._r3.Resistance * this._c1.Capacitance * this._c2.Capacitance);
 
             do
             {
                 
                 double F = Math.Pow(2 * Math.PI * SF, 2);
-                decimal num2 = (decimal) F*B2;                    
+                decimal FB2 = (decimal) F*B2;                    
                 // For H(s) = K/(1 + s·B1 + s²·B2), the group delay is B1(1 + ω²B2) / ((1 − ω²B2)²
                 // + ω²B1²). Here numerator and denominator are both divided by (1 − ω²B2)², and
-                // the result is taken as a magnitude in seconds. F holds ω², and num2 holds ω²B2.
-                double delay2 = (double)Math.Abs(B1*(num2 + 1)/(decimal)(Math.Pow(1 - (double)num2, 2)*(1 + F*(Math.Pow((double)B1, 2)/Math.Pow(1 - (double)num2, 2)))));
+                // the result is taken as a magnitude in seconds. F holds ω², and FB2 holds ω²B2.
+                double delay2 = (double)Math.Abs(B1*(FB2 + 1)/(decimal)(Math.Pow(1 - (double)FB2, 2)*(1 + F*(Math.Pow((double)B1, 2)/Math.Pow(1 - (double)FB2, 2)))));
 
                 // Seconds are scaled by 1e6, so the stored delay is in microseconds.
-                tmp.Add(SF, 1000000*delay2);
+                groupDelay.Add(SF, 1000000*delay2);
                 SF = Math.Pow(10, 1 + j*Settings.Default.SampleResolution);
                 j++;
             } while (j <= ns);
-            return tmp;
+            return groupDelay;
         }
     }
 }

@@ -22,7 +22,7 @@ namespace FilterPro.BusinessLayer.FilterResponses.Chebyshev
 			// ε is the ripple factor from the passband ripple in dB: 1 dB gives sqrt(10^0.1 - 1) ≈
 			// 0.509. A ripple of zero makes ε zero and 1/ε infinite.
 			double ε = Math.Sqrt(Math.Pow(10, (ripple / 10)) - 1);
-			double φ = (1.0 / (double)order) * SpecialFunction.asinh((1.0 / ε));
+			double φ = (1.0 / order) * SpecialFunction.asinh((1.0 / ε));
 			int i;
 
 			if (order % 2 == 0)  // Even order polynomial
