@@ -32,7 +32,7 @@ namespace FilterPro.DesignReport
         private string filePath = Environment.GetEnvironmentVariable("temp", EnvironmentVariableTarget.User) + @"\" + DateTime.Now.ToLongDateString() + " " + DateTime.Now.ToLongTimeString().Replace(":", " ") + ".xps";
         private Package container;
         private XpsDocumentWriter writer;
-        private SerializerWriterCollator vxpsd;
+        private SerializerWriterCollator collator;
         private string _reportTitle = "Protool Design Report";
         private string _headerContent = "Header Content";
         private string _footerTitle = "ProTool Name";
@@ -84,9 +84,9 @@ namespace FilterPro.DesignReport
         private static extern bool DeleteObject(IntPtr hObject);
 
         // Convert a Bitmap to a WPF BitmapSource. The result can be used in the Set Property of Image.Source
-        internal static BitmapSource GetBitmapSource(Bitmap _image) 
-            {   Bitmap NETImage = _image;  
-                IntPtr hBitmap = NETImage.GetHbitmap(); 
+        internal static BitmapSource GetBitmapSource(Bitmap image) 
+            {
+                IntPtr hBitmap = image.GetHbitmap(); 
                 BitmapSource WPFBitmap = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());  
                 // The source holds its own copy of the pixels, so the GDI bitmap is deleted.
                 DeleteObject(hBitmap);
@@ -125,7 +125,7 @@ namespace FilterPro.DesignReport
             writer = XpsDocument.CreateXpsDocumentWriter(new XpsDocument(container));
 
             // create collator for adding content 
-            vxpsd = writer.CreateVisualsCollator();
+            collator = writer.CreateVisualsCollator();
 
             // add all related Visuals 
 
@@ -146,7 +146,7 @@ namespace FilterPro.DesignReport
                 // page visuals must be a different page
                 for (int i = 0; i < visuals.Length; i++)
                 {
-                    vxpsd.Write(visuals[i]);
+                    collator.Write(visuals[i]);
                 }
                 // A page that yields several visuals uses that many page numbers. If page 1 yields
                 // 3 visuals, the counter ends at 3 and the next page gets 4.
@@ -154,7 +154,7 @@ namespace FilterPro.DesignReport
            }
             
             // finished building collation 
-            vxpsd.EndBatchWrite();
+            collator.EndBatchWrite();
 
             // close the package
             container.Close();
@@ -173,8 +173,6 @@ namespace FilterPro.DesignReport
         }
         public void SaveDesignReportAsPDF(string saveToFileName)
         {
-            string saveAsXPSFileName = filePath;
-            string saveAsPDFstring = saveToFileName; 
             NiXPSObjects.NOPackage package = null;
             #region Save As Pdf file
             try
@@ -189,7 +187,7 @@ namespace FilterPro.DesignReport
                     _isNiXPSinitialized = true;
                 }
 
-                package = NiXPSObjects.NOPackage.readPackageFromFile(saveAsXPSFileName);
+                package = NiXPSObjects.NOPackage.readPackageFromFile(filePath);
 
                 //
                 // We assume we want to export the first document of input file
@@ -209,7 +207,7 @@ namespace FilterPro.DesignReport
                 // - progressReporter that will receive progress reports of our export 
                 //   progress
                 //
-                document.exportToPDF(saveAsPDFstring, progressReporter);
+                document.exportToPDF(saveToFileName, progressReporter);
             }
             catch (System.Exception e)
             {

@@ -99,8 +99,7 @@ namespace FilterPro.DesignReport
             darkBrush = new SolidColorBrush(Color.FromArgb(255, 0, 0, 0));
             darkLinePen = new Pen(darkBrush, 1.0);
 
-            Bitmap bstream = Resources.hdr_ti_logo;
-            footerBitmap = bstream;
+            footerBitmap = Resources.hdr_ti_logo;
             // The logo is converted once per page instance; GetFooter draws footerBitmapSource,
             // so the bitmap read from the resources is let go.
             footerBitmapSource = DesignReport.GetBitmapSource(footerBitmap);
@@ -194,7 +193,7 @@ namespace FilterPro.DesignReport
         /// </summary>
         public Bitmap ResizeBitmap(Bitmap b, int scale) 
         {   Bitmap result = new Bitmap(b.Width/scale, b.Height/scale); 
-            using (Graphics g = Graphics.FromImage((System.Drawing.Image)result)) 
+            using (Graphics g = Graphics.FromImage(result)) 
                 { 
                      g.DrawImage(b, 0, 0, b.Width / scale, b.Height / scale); 
                 } 
@@ -302,11 +301,11 @@ namespace FilterPro.DesignReport
                 {
                     if (part != string.Empty)
                     {
-                        string[] randArray = part.Split(':');
-                        int start = int.Parse(randArray[0]);
-                        int end = int.Parse(randArray[1]);
+                        string[] fields = part.Split(':');
+                        int start = int.Parse(fields[0]);
+                        int end = int.Parse(fields[1]);
 
-                        switch (randArray[2])
+                        switch (fields[2])
                         {
                             case "b":
                                 formattedText.SetFontWeight(FontWeights.Bold, start, end - start);

@@ -46,7 +46,7 @@ namespace FilterPro.DesignReport
             // results, even for a null table or one with no rows.
             List<ContainerVisual> listOfVisuals = new List<ContainerVisual>();
 
-            bool flag = false ;
+            bool rowsRemain = false ;
             int contentTableRowIndex = 0;
             int pageNumber = this.PageNumber;
             TabularReportPage trp;
@@ -55,11 +55,11 @@ namespace FilterPro.DesignReport
                 // Clone does not copy PageNumber, so it is set here.
                 trp = this.Clone();
                 trp.PageNumber = pageNumber;
-                flag = MakeVisual(ref trp, ref contentTableRowIndex);
+                rowsRemain = MakeVisual(ref trp, ref contentTableRowIndex);
 
                 listOfVisuals.Add(trp.newPageView);
                 pageNumber++;
-            } while (flag);
+            } while (rowsRemain);
 
             return listOfVisuals.ToArray();
         }

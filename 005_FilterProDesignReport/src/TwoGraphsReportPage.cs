@@ -43,10 +43,8 @@ namespace FilterPro.DesignReport
                     {
 
                         double factor = maxGraphHeight / graph.Height;
-                        Bitmap tempBitmap = graph;
                         // Scaling makes a new bitmap; the one passed in is left unchanged.
-                        Bitmap newBitmap = new Bitmap(tempBitmap, new Size((int)(tempBitmap.Width * factor), (int)(tempBitmap.Height * factor)));
-                        graph = newBitmap;
+                        graph = new Bitmap(graph, new Size((int)(graph.Width * factor), (int)(graph.Height * factor)));
                         
                     
                     
@@ -59,8 +57,7 @@ namespace FilterPro.DesignReport
                         double factor = maxGraphWidth / graph.Width;
 
                         Bitmap tempBitmap = graph;
-                        Bitmap newBitmap = new Bitmap(tempBitmap, new Size((int)(tempBitmap.Width * factor), (int)(tempBitmap.Height * factor)));
-                        graph = newBitmap;
+                        graph = new Bitmap(tempBitmap, new Size((int)(tempBitmap.Width * factor), (int)(tempBitmap.Height * factor)));
                         // A copy scaled for the height above is not needed any more.
                         if (tempBitmap != _uppergraph) tempBitmap.Dispose();
                     }
@@ -86,9 +83,7 @@ namespace FilterPro.DesignReport
                     {
 
                         double factor = maxGraphHeight / graph.Height;
-                        Bitmap tempBitmap = graph;
-                        Bitmap newBitmap = new Bitmap(tempBitmap, new Size((int)(tempBitmap.Width * factor), (int)(tempBitmap.Height * factor)));
-                        graph = newBitmap;
+                        graph = new Bitmap(graph, new Size((int)(graph.Width * factor), (int)(graph.Height * factor)));
                     
                     
                     }
@@ -100,8 +95,7 @@ namespace FilterPro.DesignReport
                         double factor = maxGraphWidth / graph.Width;
 
                         Bitmap tempBitmap = graph;
-                        Bitmap newBitmap = new Bitmap(tempBitmap, new Size((int)(tempBitmap.Width * factor), (int)(tempBitmap.Height * factor)));
-                        graph = newBitmap;
+                        graph = new Bitmap(tempBitmap, new Size((int)(tempBitmap.Width * factor), (int)(tempBitmap.Height * factor)));
                         if (tempBitmap != _lowerGraph) tempBitmap.Dispose();
                     }
 
@@ -119,9 +113,9 @@ namespace FilterPro.DesignReport
                 ctx.Close();
                 // Added after GetVisual's frame, so the graphs paint over it.
                 newPageView.Children.Add(drawingVisual);
-                List<ContainerVisual> v = new List<ContainerVisual>();
-                v.Add(newPageView);
-                return v.ToArray();
+                List<ContainerVisual> visuals = new List<ContainerVisual>();
+                visuals.Add(newPageView);
+                return visuals.ToArray();
 
             }
     }
