@@ -389,8 +389,8 @@ namespace FilterPro.Presenter.Design
                 }
                 return false;
             }
-            // Valid gain is 1 to 1000 inclusive.
-            if (gain < 1 || gain > 1000)
+            // Valid gain is Gmin to Gmax inclusive, 1 to 1000 by default.
+            if (gain < Settings.Default.Gmin || gain > Settings.Default.Gmax)
             {
                 if (this._view != null)
                 {
